@@ -201,6 +201,7 @@ public class Player : MonoBehaviour
 				break;
 			case 3:
 				bomb = PoolManager.Pools["Bullets"].Spawn(PoolManager.Pools["Bullets"].prefabs["RainBomb"]);
+				bomb.GetComponent<BombShooter>().StartShootNow();
 				StopAttack(5);
 				break;
 		}

@@ -26,10 +26,9 @@ public class RankController : MonoBehaviour {
     private ushort gameMode = 1;
 
     /// <summary>
-    /// Static, so once any instance runs Init the label arrays of later instances are never built
-    /// and would stay null.
+    /// Per instance, so every loaded rank panel builds its own label arrays once.
     /// </summary>
-    private static bool inited = false;
+    private bool inited = false;
 
     void Awake()
     {

@@ -11,7 +11,7 @@ public class ResourceLoader : MonoBehaviour
         get
         {
             //服务器url
-            return "http://203.0.113.10:8008/download/";
+            return System.Environment.GetEnvironmentVariable("GAME_RESOURCE_URL") ?? "http://203.0.113.10:8008/download/";
         }
     }
 

@@ -88,9 +88,9 @@ public class ShapeShooter : SimpleShooter
     {
         ShapeData[] nowShape = shapes[shape - 1];
         // This is the delay per line so a row lands on the shape edge. For shape 1 at speed 42 it
-        // is 1.7/tan45/42, about 0.04 s. It multiplies by (1+speedAddition) even though a higher
-        // speed should shorten the delay.
-        float baseDelayTime = Mathf.Abs(nowShape[1].x) / Mathf.Tan(angles[shape - 1]) / speed *(1+speedAddition);
+        // is 1.7/tan45/42, about 0.04 s. Bullets fly at speed*(1+speedAddition), so the delay is
+        // divided by the same factor.
+        float baseDelayTime = Mathf.Abs(nowShape[1].x) / Mathf.Tan(angles[shape - 1]) / speed /(1+speedAddition);
         // The whole shape takes the last line's delay plus the interval. The arrays must be
         // ordered so that their last entry has the largest line.
         float shapeDelayTime = baseDelayTime * nowShape[nowShape.Length - 1].line + interval;

@@ -1,0 +1,65 @@
+// Stand-in of Unity's engine for this project: Component and Behaviour (Unity 4's shortcuts included).
+using System;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		internal GameObject go;
+
+		/// Called when the component is put on its GameObject (also for a copy made by Instantiate).
+		internal virtual void OnAttach() { }
+		/// Called when the component or its GameObject is destroyed.
+		internal virtual void OnDetach() { }
+		internal override void ResetCopiedState() { base.ResetCopiedState(); go = null; }
+
+		public GameObject gameObject { get { return go; } }
+		public Transform transform { get { return go?.transform; } }
+		public override string name { get { return go != null ? go.name : base.name; } set { if (go != null) go.name = value; else base.name = value; } }
+		public string tag { get { return go.tag; } set { go.tag = value; } }
+		public bool CompareTag(string t) { return go.tag == t; }
+
+		// Unity 4's component shortcuts
+		public Collider2D collider2D { get { return go.GetComponent<Collider2D>(); } }
+		public Renderer renderer { get { return go.GetComponent<Renderer>(); } }
+		public Camera camera { get { return go.GetComponent<Camera>(); } }
+
+		public Component GetComponent(Type type) { return go.GetComponent(type); }
+		public T GetComponent<T>() { return go.GetComponent<T>(); }
+		public Component GetComponent(string type) { return go.GetComponent(type); }
+		public Component[] GetComponents(Type type) { return go.GetComponents(type); }
+		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
+		public Component GetComponentInChildren(Type type) { return go.GetComponentInChildren(type); }
+		public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
+		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return go.GetComponentsInChildren(type, includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(false); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
+
+		public void SendMessage(string methodName) { go.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
+		public void BroadcastMessage(string methodName) { go.BroadcastMessage(methodName); }
+		public void BroadcastMessage(string methodName, object parameter) { go.BroadcastMessage(methodName, parameter); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { go.BroadcastMessage(methodName, options); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { go.BroadcastMessage(methodName, parameter, options); }
+	}
+
+	public class Behaviour : Component
+	{
+		bool isEnabled = true;
+
+		public bool enabled
+		{
+			get { return isEnabled; }
+			set
+			{
+				if (isEnabled == value) return;
+				isEnabled = value;
+				if (this is Collider2D col) col.RestartContacts();
+				if (this is MonoBehaviour mb && go != null) PlayerLoop.Sync(mb);
+			}
+		}
+		public bool isActiveAndEnabled { get { return isEnabled && go != null && go.activeInHierarchy; } }
+	}
+}

@@ -1,0 +1,36 @@
+// Stand-in of Unity's engine for this project: Input (keys pressed through PlayerLoop.PressKey, the mouse
+// position from PlayerLoop.mousePosition) and KeyCode.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class Input
+	{
+		internal static readonly HashSet<KeyCode> queued = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
+
+		/// True during the frame after PlayerLoop.PressKey(key).
+		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
+		/// A key press lasts one frame here, so it is held during that frame only.
+		public static bool GetKey(KeyCode key) { return down.Contains(key); }
+		public static Vector3 mousePosition { get { return PlayerLoop.mousePosition; } }
+
+		internal static void BeginFrame() { down.Clear(); down.UnionWith(queued); queued.Clear(); }
+		internal static void EndFrame() { down.Clear(); }
+		internal static void ResetState() { down.Clear(); queued.Clear(); }
+	}
+
+	public enum KeyCode
+	{
+		None = 0, Backspace = 8, Tab = 9, Clear = 12, Return = 13, Pause = 19, Escape = 27, Space = 32,
+		Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+		Delete = 127,
+		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Insert = 277, Home = 278, End = 279,
+		PageUp = 280, PageDown = 281,
+		F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+		RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
+		Menu = 319,
+		Mouse0 = 323, Mouse1, Mouse2,
+	}
+}
