@@ -742,6 +742,10 @@ public class GameControl : MonoBehaviour {
     protected virtual void SpawnEnemy() {
         planeZ = 0;
         spawnedCount++;
+        if (gameMode == 3) {
+            SpawnEnemyMode3();
+            return;
+        }
         if (meteoriteFlag) {
             SpawnMeteorite();
             return;

@@ -493,7 +493,7 @@ namespace UnityPlayerHost
 			m.rate = 0.5f;
 			m.duration = 1.5f;
 			Sprite(go, "mine");
-			Particles(go, true, 1, true);
+			go.AddComponent<AutoPlayParticles>().ps = Particles(go, true, 1);
 			return go;
 		}
 
@@ -507,7 +507,9 @@ namespace UnityPlayerHost
 			l.length = length;
 			l.fxName = fxName;
 			l.hitId = hitId;
-			l.ps = Particles(Obj("Spark", go.transform), true, 1, false);
+			// Hit sparks: they run from the start and the laser turns their emission on at what it hits.
+			l.ps = Particles(Obj("Spark", go.transform), true, 1);
+			l.ps.playOnAwake = true;
 			return l;
 		}
 
@@ -529,7 +531,7 @@ namespace UnityPlayerHost
 			StarBullet s = go.AddComponent<StarBullet>();
 			GameObject fx = Obj("FX", go.transform, -30, 50, 0);
 			s.fx = fx.transform;
-			s.ps = Particles(fx, true, 1, false);
+			s.ps = Particles(fx, true, 1);
 			s.normalSpeed = 10;
 			s.normalSize = size;
 			s.HITName = hitName;
@@ -541,7 +543,7 @@ namespace UnityPlayerHost
 			SimpleStar s = Star(name, radius, 0.6f, 0.15f);
 			ReSizeStar r = s.gameObject.AddComponent<ReSizeStar>();
 			r.star = s;
-			r.ps = Particles(s.gameObject, false, 0.6f, false);
+			r.ps = Particles(s.gameObject, false, 0.6f);
 			r.normalSpeed = 20;
 			r.normalSize = size;
 			r.colliderRadius = radius;
@@ -554,7 +556,7 @@ namespace UnityPlayerHost
 		{
 			GameObject go = Template(name);
 			Sprite(go, name);
-			go.AddComponent<AutoPlayParticles>().ps = Particles(go, false, 2, false);
+			go.AddComponent<AutoPlayParticles>().ps = Particles(go, false, 2);
 			if (sound != null) go.AddComponent<AutoPlaySound>().soundName = sound;
 			return go;
 		}
@@ -671,7 +673,7 @@ namespace UnityPlayerHost
 			GameObject pieces = Template("Pieces");
 			BombPiece bp = pieces.AddComponent<BombPiece>();
 			bp.sprite = Sprite(pieces, "piece-2");
-			bp.ps = Particles(pieces, true, 1, false);
+			bp.ps = Particles(pieces, true, 1);
 			bp.speed = 20;
 			bp.angleSpeed = 180;
 			bp.lifeTime = 2;
@@ -682,7 +684,7 @@ namespace UnityPlayerHost
 		static GameObject Fx(string name, bool loop, float duration, float despawnAfter)
 		{
 			GameObject go = Template(name);
-			go.AddComponent<AutoPlayParticles>().ps = Particles(go, loop, duration, false);
+			go.AddComponent<AutoPlayParticles>().ps = Particles(go, loop, duration);
 			if (despawnAfter > 0) AutoDespawn(go, "FX", despawnAfter);
 			return go;
 		}
@@ -719,15 +721,14 @@ namespace UnityPlayerHost
 			return c;
 		}
 
-		static ParticleSystem Particles(GameObject go, bool loop, float duration, bool autoPlay)
+		/// A system the code plays (AutoPlayParticles, StarBullet, ReSizeStar, BombPiece).
+		static ParticleSystem Particles(GameObject go, bool loop, float duration)
 		{
 			ParticleSystem ps = go.AddComponent<ParticleSystem>();
-			// The code plays them (AutoPlayParticles, StarBullet, ReSizeStar, BombPiece, the lasers).
 			ps.playOnAwake = false;
 			ps.loop = loop;
 			ps.duration = duration;
 			ps.startLifetime = Mathf.Min(duration, 1);
-			if (autoPlay) go.AddComponent<AutoPlayParticles>().ps = ps;
 			return ps;
 		}
 

@@ -35,10 +35,12 @@ namespace UnityEngine
 			return r;
 		}
 
+		/// Each frame also gives 1 ms of real time, so that replies arriving on background threads (sockets) land
+		/// between frames as they would on a phone, however fast the frames compute.
 		public static void Run(float seconds)
 		{
 			int n = (int)Math.Ceiling(seconds * 30f - 1e-4f);
-			for (int i = 0; i < n; i++) Frame();
+			for (int i = 0; i < n; i++) { Frame(); System.Threading.Thread.Sleep(1); }
 		}
 
 		/// Destroys the scene's objects (not the DontDestroyOnLoad ones), names the scene, builds it through sceneBuilder;
