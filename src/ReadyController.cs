@@ -250,7 +250,7 @@ public class ReadyController : MonoBehaviour
             // A trial start uses up one of the plane's free plays before the match.
             PlayerData.Instance.SetCanGameCount( PlayerData.Instance.curPlane , PlayerData.Instance.GetCanGameCount(PlayerData.Instance.curPlane)-1);
         }
-        else if (planeState == 2)
+        if (planeState == 2)
         {
             planeName.text = PlayerData.planeNames[PlayerData.Instance.curPlane];
             if ( PlayerData.Instance.curPlane != 0)
