@@ -1,0 +1,163 @@
+// Rules of the game's client of its server (FJSocket) against the server stand-in: pages of ranks, the
+// asker's own row, the rank of a score, and a server that is down or answers wrong; the rank panel and
+// the result with it.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+public class RulesServer : RulesTest
+{
+	static FJSocket S { get { return FJSocket.Instance; } }
+
+	/// The player the next requests speak for.
+	static void As(string id, string name)
+	{
+		PlayerPrefs.SetString("onlyid", id);
+		PlayerPrefs.SetString("Product", name);
+	}
+
+	static int SendScore(int score, int plane, int mode)
+	{
+		S.SendScore(score, plane, mode);
+		Assert.True(SpinWait.SpinUntil(() => S.receiveScore || S.receiveFail, 6000), "no answer");
+		Assert.True(S.receiveScore, "the score failed");
+		S.receiveScore = false;
+		return S.myRank;
+	}
+
+	static List<string> Page(int start, int mode)
+	{
+		S.SendRank(start, 10, mode);
+		Assert.True(SpinWait.SpinUntil(() => S.receiveRank || S.receiveFail, 6000), "no answer");
+		Assert.True(S.receiveRank, "the page failed");
+		S.receiveRank = false;
+		return S.scoreData.Select(r => r.no + " " + r.name + " " + r.score + " " + r.planeType).ToList();
+	}
+
+	[Fact]
+	public void PagesListRanksFromTheirStartWithTheAskersRowLast()
+	{
+		const int mode = 77;
+		As("me", "Me");
+		Assert.Equal(new[] { "0 Me 0 0" }, Page(1, mode)); // no score yet: an empty own row
+		for (int i = 1; i <= 24; i++)
+		{
+			As("p" + i, "P" + i);
+			Assert.Equal(1, SendScore(1000 * i, i % 6, mode)); // each a new best
+		}
+		As("me", "Me");
+		Assert.Equal(13, SendScore(12500, 3, mode)); // 12 better
+		As("tie", "A\tB"); // a tab in a name goes as a space
+		Assert.Equal(14, SendScore(12000, 5, mode)); // equal scores share a rank
+		As("me", "Me");
+		var page1 = Page(1, mode);
+		Assert.Equal(Enumerable.Range(0, 10).Select(i => (i + 1) + " P" + (24 - i) + " " + 1000 * (24 - i) + " " + (24 - i) % 6)
+			.Concat(new[] { "13 Me 12500 3" }), page1);
+		Assert.Equal(new[] { "11 P14 14000 2", "12 P13 13000 1", "13 Me 12500 3", "14 P12 12000 0", "14 A B 12000 5", "16 P11 11000 5",
+			"17 P10 10000 4", "18 P9 9000 3", "19 P8 8000 2", "20 P7 7000 1", "13 Me 12500 3" }, Page(11, mode));
+		Assert.Equal(new[] { "21 P6 6000 0", "22 P5 5000 5", "23 P4 4000 4", "24 P3 3000 3", "25 P2 2000 2", "26 P1 1000 1", "13 Me 12500 3" },
+			Page(21, mode));
+		Assert.Equal(new[] { "13 Me 12500 3" }, Page(31, mode));
+
+		S.SendRank(1, 10, mode); // closed before the answer: it is dropped
+		S.StopAndClose();
+		Thread.Sleep(300);
+		Assert.False(S.receiveRank || S.receiveFail);
+	}
+
+	static int ClosedPort()
+	{
+		var l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
+	/// A port whose listener answers every connection with that text and closes it.
+	static int Answering(string text)
+	{
+		var l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		var t = new Thread(() =>
+		{
+			for (int i = 0; i < 2; i++)
+				using (TcpClient c = l.AcceptTcpClient())
+				{
+					byte[] b = System.Text.Encoding.UTF8.GetBytes(text);
+					c.GetStream().Write(b, 0, b.Length);
+				}
+			l.Stop();
+		});
+		t.IsBackground = true;
+		t.Start();
+		return ((IPEndPoint)l.LocalEndpoint).Port;
+	}
+
+	[Fact]
+	public void AServerDownOrAnsweringWrongIsAFailureThatBreaksNothing()
+	{
+		string server = Environment.GetEnvironmentVariable("GAME_SERVER");
+		try
+		{
+			foreach (int port in new[] { ClosedPort(), Answering("ERR\tbad request\n") }) // nobody there; a wrong answer
+			{
+				Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1:" + port);
+				S.SendRank(1, 10, 1);
+				Assert.True(SpinWait.SpinUntil(() => S.receiveFail, 6000), "no failure");
+				Assert.False(S.receiveRank);
+				Assert.Empty(S.scoreData);
+				S.SendScore(100, 0, 1);
+				Assert.True(SpinWait.SpinUntil(() => S.receiveFail, 6000), "no failure");
+				Assert.Equal((false, 0), (S.receiveScore, S.myRank));
+			}
+			// The rank panel fills nothing.
+			BootMenu();
+			Do("call panel_menu GoRank", "wait 1");
+			RankController rank = Get<RankController>("panel_rank");
+			Assert.All(rank.lines, l => Assert.Equal("", l.transform.FindChild("No").GetComponent<UILabel>().text + l.transform.FindChild("Score").GetComponent<UILabel>().text));
+			// A battle's result keeps the record, with rank 0.
+			BootMain(0);
+			GC.score = 1234;
+			Get<ReviveControl>("panel_revive").GiveUp();
+			Assert.True(WaitReal(() => PD.GetBattleResult()[0].Split(',')[11] != "@"), "the record was not saved");
+			Assert.Equal("0", PD.GetBattleResult()[0].Split(',')[11]);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("GAME_SERVER", server);
+		}
+	}
+
+	[Fact]
+	public void TheRankPanelShowsPagesOfTheBoardAndTheOwnRow()
+	{
+		for (int i = 1; i <= 25; i++)
+		{
+			As("r" + i, "R" + i);
+			SendScore(1900000000 + 1000 * i, i % 6, 1);
+		}
+		As("rank-me", "Captain");
+		SendScore(1900012500, 4, 1);
+		BootMenu();
+		Do("call panel_menu GoRank");
+		RankController rank = Get<RankController>("panel_rank");
+		Func<int, string> line = i => string.Join(" ", new[] { "No", "Name", "Score" }.Select(c => rank.lines[i].transform.FindChild(c).GetComponent<UILabel>().text))
+			+ " " + rank.lines[i].transform.FindChild("Sprite1").GetComponent<UISprite>().spriteName;
+		Func<string> shown = () => string.Join(" | ", Enumerable.Range(0, 11).Select(line));
+		Func<int, string> board = start => string.Join(" | ", Server.Board.Answer("RANK\t1\t" + start + "\t10\trank-me\tCaptain").Split('\n')
+			.Where(r => r.Contains('\t')).Select(r => r.Split('\t')).Select(r => r[0] + " " + r[1] + " " + r[2] + " " + GeniusDescription.planeNames[int.Parse(r[3])]));
+		foreach (var (button, start) in new[] { ("", 1), ("NextPage", 11), ("PrePage", 1) })
+		{
+			if (button != "") Do("call panel_rank " + button);
+			string want = board(start);
+			Assert.True(WaitReal(() => shown() == want, 5), "page from " + start + ": " + shown());
+			Assert.StartsWith("14 Captain 1900012500", line(10));
+		}
+	}
+}
