@@ -108,16 +108,11 @@ public class Health : MonoBehaviour
 	void Die()
 	{
 		dead = true;
-		if (galaxyShield)
-		{
-			ReturnItem(galaxyShield);
-			galaxyShield = null;
-		}
 		// The battery carrying the mode 3 target takes the CTC boss's invincibility with it.
-		if (mode3Target)
+		bool heldTarget = mode3Target;
+		ReturnCarried();
+		if (heldTarget)
 		{
-			ReturnItem(mode3Target);
-			mode3Target = null;
 			GameControl.instance.CancleMode3Invicible();
 		}
 		if (onDead != null)
@@ -132,6 +127,13 @@ public class Health : MonoBehaviour
 	/// </summary>
 	void OnDespawned()
 	{
+		ReturnCarried();
+		mode3Invincible = false;
+		def = cachedDef;
+	}
+
+	void ReturnCarried()
+	{
 		if (galaxyShield)
 		{
 			ReturnItem(galaxyShield);
@@ -142,8 +144,6 @@ public class Health : MonoBehaviour
 			ReturnItem(mode3Target);
 			mode3Target = null;
 		}
-		mode3Invincible = false;
-		def = cachedDef;
 	}
 
 	void ReturnItem(Transform item)

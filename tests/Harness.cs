@@ -3,6 +3,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
@@ -17,6 +19,16 @@ public abstract class GameTest : IDisposable
 	static List<KeyValuePair<FieldInfo, object>> statics;
 	static readonly LogTail log = new LogTail();
 	static bool logging;
+
+	/// A port nothing listens on.
+	protected static int ClosedPort()
+	{
+		var l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
 	readonly string prefsFile;
 
 	protected static GameServer.Server Server { get { return server.Value; } }

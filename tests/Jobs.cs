@@ -24,16 +24,6 @@ public class Jobs : GameTest
 
 	static bool InScene(string name) { return Application.loadedLevelName == name; }
 
-	/// A port nothing listens on.
-	static int ClosedPort()
-	{
-		var l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return port;
-	}
-
 	/// Runs the test body with a setting changed, then puts it back.
 	static void WithSetting(string name, string value, Action body)
 	{

@@ -70,15 +70,6 @@ public class RulesServer : RulesTest
 		Assert.False(S.receiveRank || S.receiveFail);
 	}
 
-	static int ClosedPort()
-	{
-		var l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return port;
-	}
-
 	/// A port whose listener answers every connection with that text and closes it.
 	static int Answering(string text)
 	{
