@@ -29,6 +29,7 @@ public abstract class GameTest : IDisposable
 		l.Stop();
 		return port;
 	}
+
 	readonly string prefsFile;
 
 	protected static GameServer.Server Server { get { return server.Value; } }
