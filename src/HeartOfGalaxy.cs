@@ -2,9 +2,9 @@ using UnityEngine;
 using PathologicalGames;
 
 /// <summary>
-/// The galaxy heart of mode 1 (layer 12, on the Mode1Controller prefab). It has no Health: the
-/// player's bullets, lasers, stars and knives call GetHurt, and at zero hp it goes back to the
-/// Items pool.
+/// The galaxy heart of mode 1 (layer 12, a child of the Mode1Controller prefab). It has no Health:
+/// the player's bullets, lasers, stars and knives call GetHurt, and at zero hp its controller goes
+/// back to the Items pool.
 /// </summary>
 public class HeartOfGalaxy : MonoBehaviour
 {
@@ -33,7 +33,7 @@ public class HeartOfGalaxy : MonoBehaviour
 		}
 		if (hp <= 0)
 		{
-			PoolManager.Pools["Items"].Despawn(transform);
+			PoolManager.Pools["Items"].Despawn(transform.parent);
 		}
 	}
 }

@@ -260,6 +260,21 @@ public class RulesGameControl : RulesTest
 		// The first level starts then, its damage level from the score (200000: level 2).
 		Assert.Equal((1, 2), (GC.battleLV, GC.damageLevel));
 	}
+
+	[Fact]
+	public void Mode1PlayerShotsHurtTheGalaxyHeartUntilItGoes()
+	{
+		BootMain(1);
+		Shield();
+		HeartOfGalaxy heart = UnityEngine.Object.FindObjectOfType<HeartOfGalaxy>();
+		Assert.Single(Live("Items", "Mode1Controller"));
+		var bullets = PathologicalGames.PoolManager.Pools["Bullets"];
+		Transform shot = bullets.Spawn(bullets.prefabs["PlayerBullet"], heart.transform.position - new Vector3(0, 4, 0), Quaternion.identity);
+		shot.GetComponent<SimpleBullet>().damage = heart.maxHP; // mode 1 adds layer 12 to the player's bullets
+		Wait(0.3f);
+		Assert.False(bullets.IsSpawned(shot));
+		Assert.Empty(Live("Items", "Mode1Controller"));
+	}
 }
 
 public class RulesEnemy : RulesTest

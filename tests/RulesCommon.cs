@@ -35,19 +35,6 @@ public abstract class RulesTest : GameTest
 		Wait(1 / 30f);
 	}
 
-	/// Frames until cond holds or that much real time passes: for the server's answers, which come on their
-	/// own thread in real time (the first connection of a run takes a while).
-	protected static bool WaitReal(System.Func<bool> cond, double seconds = 10)
-	{
-		var sw = System.Diagnostics.Stopwatch.StartNew();
-		while (!cond())
-		{
-			if (sw.Elapsed.TotalSeconds > seconds) return false;
-			PlayerLoop.Run(1 / 30f);
-		}
-		return true;
-	}
-
 	/// The player's plane takes no hits (as in its rush), so long waits don't end on the revive panel.
 	protected static void Shield() { ThePlayer.hp.statusEffects.SetInvincible(true); }
 

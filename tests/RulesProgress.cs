@@ -113,7 +113,7 @@ public class RulesResult : RulesTest
 		Assert.Equal(new[] { "0", "200000", "7", "3", "5", "10", "5" }, new[] { f[0], f[2], f[3], f[4], f[5], f[7], f[8] });
 		Assert.Equal("2", f[12]);
 		// Its rank is the server's answer, written when it comes.
-		Assert.True(WaitReal(() => Record()[11] != "@"), "no rank came");
+		Assert.True(WaitReply(() => Record()[11] != "@"), "no rank came");
 		Assert.True(FJSocket.Instance.myRank > 0);
 		Assert.Equal(FJSocket.Instance.myRank.ToString(), Record()[11]);
 		Assert.True(WaitUntil(() => rc.scoreLabel.text == "200000", 1.6f)); // the score counts up

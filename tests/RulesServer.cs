@@ -116,7 +116,7 @@ public class RulesServer : RulesTest
 			BootMain(0);
 			GC.score = 1234;
 			Get<ReviveControl>("panel_revive").GiveUp();
-			Assert.True(WaitReal(() => PD.GetBattleResult()[0].Split(',')[11] != "@"), "the record was not saved");
+			Assert.True(WaitReply(() => PD.GetBattleResult()[0].Split(',')[11] != "@"), "the record was not saved");
 			Assert.Equal("0", PD.GetBattleResult()[0].Split(',')[11]);
 		}
 		finally
@@ -147,7 +147,7 @@ public class RulesServer : RulesTest
 		{
 			if (button != "") Do("call panel_rank " + button);
 			string want = board(start);
-			Assert.True(WaitReal(() => shown() == want, 5), "page from " + start + ": " + shown());
+			Assert.True(WaitReply(() => shown() == want, 5), "page from " + start + ": " + shown());
 			Assert.StartsWith("14 Captain 1900012500", line(10));
 		}
 	}

@@ -591,11 +591,13 @@ namespace UnityPlayerHost
 
 		static IEnumerable<GameObject> Items()
 		{
-			GameObject heart = Template("Mode1Controller", Heart);
+			// The heart stands at the top of the screen, behind the enemies' spots; the controller spawns at the centre.
+			GameObject mode1 = Template("Mode1Controller");
+			GameObject heart = Obj("Heart", mode1.transform, 0, 40, 0, Heart);
 			heart.AddComponent<HeartOfGalaxy>().hitFXName = "BulletHit";
 			Sprite(heart, "heartOfGalaxy");
 			Circle(heart, 6);
-			yield return heart;
+			yield return mode1;
 			// Mode 2 has no controller code of its own (its rule, the three-finger bomb, is TouchControl's).
 			yield return Template("Mode2Controller");
 			yield return Template("Mode3Controller").AddComponent<Mode3Controller>().gameObject;
