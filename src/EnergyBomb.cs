@@ -18,7 +18,7 @@ public class EnergyBomb : MonoBehaviour
 	{
 		// Wait one frame: the spawner sets position and damage after Spawn returns.
 		yield return null;
-		// Layers 10 (planes), 11 (batteries) and 13 (meteorites).
+		// Layers 10 (planes), 11 (batteries and meteorites) and 13 (a storm rock that others can hit).
 		int count = Physics2D.OverlapCircleNonAlloc(transform.position, radius, hits, 1 << 10 | 1 << 11 | 1 << 13);
 		for (int i = 0; i < count; i++)
 		{
