@@ -81,8 +81,9 @@ public class ResultControl : MonoBehaviour {
 		playerData.SaveBattleResult(planeType, System.DateTime.Now.ToString("yyyy-MM-dd HH:mm"), score,
 			gc.coinCount, gc.jewelCount, gc.destroyPlaneCount, killTimeAverage, beHitCount,
 			beHitMax.ToString(), FormatTime(playTime), FormatTime(gc.lv5Time), 0, beKilledBy);
-		// The reply (MessageHandler) writes the rank into the record just saved.
-		FJSocket.Instance.SendScore(score, planeType, gc.gameMode);
+		// The reply (MessageHandler) writes the rank into the record just saved. The boards are numbered
+		// as RankController asks for them: 1 for the normal battle, each challenge mode on the next.
+		FJSocket.Instance.SendScore(score, planeType, gc.gameMode + 1);
 
 		coinLabel.text = gc.coinCount.ToString();
 		jewelLabel.text = gc.jewelCount.ToString();

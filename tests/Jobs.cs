@@ -332,10 +332,26 @@ public class Jobs : GameTest
 	// ---- 8. Leaderboard ----
 
 	[Fact]
-	public void Leaderboard_shows_server_pages_and_own_row()
+	public void Leaderboard_shows_server_pages_and_the_best_battle_in_the_own_row()
 	{
-		for (int i = 1; i <= 25; i++) Server.Board.Answer("SCORE\t1\tjobs-pilot" + i + "\tpilot" + i + "\t" + i % 6 + "\t" + i * 1000);
+		for (int i = 1; i <= 25; i++) Server.Board.Answer("SCORE\t1\tjobs-pilot" + i + "\tpilot" + i + "\t" + i % 6 + "\t" + i * 100);
 		Returning();
+		PlayerPrefs.SetString("onlyid", "jobs-leaderboard");   // a device of its own: other tests' battles stay off its row
+		PlayerPrefs.SetInt("plane1", 1);
+		var records = new List<string[]>();
+		foreach (int plane in new[] { 0, 1 })   // two normal battles, then one of challenge mode 1
+		{
+			PlayerData.Instance.curPlane = plane;
+			Boot("Main");
+			LoseBattle();
+			records.Add(LastRecord());
+		}
+		PlayerData.Instance.GameMode = 1;
+		Boot("Main");
+		LoseBattle();
+		PlayerData.Instance.GameMode = 0;
+		string[] best = records.OrderByDescending(r => int.Parse(r[2])).First();
+
 		Boot("Menu");
 		string id = PlayerData.Instance.onlyID, name = PlayerData.Instance.productName;
 		Func<int, string[][]> page = start => Server.Board.Answer("RANK\t1\t" + start + "\t10\t" + id + "\t" + name)
@@ -347,7 +363,7 @@ public class Jobs : GameTest
 			string[][] rows = page(start);
 			Assert.True(WaitReply(() => row(0)[0] == rows[0][0] && row(9)[0] == rows[9][0]), "page from " + start + " not shown");
 			for (int i = 0; i < 10; i++) Assert.Equal(rows[i].Take(3), row(i));
-			Assert.Equal(new[] { rows[10][0], name, rows[10][2] }, row(10));
+			Assert.Equal(new[] { best[11], name, best[2] }, row(10));
 		}
 		Do("call panel_menu GoRank");
 		ShowsPage(1);
@@ -465,7 +481,7 @@ public class Jobs : GameTest
 		Assert.True(WaitReply(() => LastRecord()[11] != "@"));
 		string[] record = LastRecord();
 		Assert.Equal((1, "0", score.ToString()), (PlayerData.Instance.GetResultCount(), record[0], record[2]));
-		Assert.Equal(ServerRank(0, score).ToString(), record[11]);
+		Assert.Equal(ServerRank(1, score).ToString(), record[11]);
 
 		Do("call panel_result Leave");
 		Assert.True(WaitUntil(() => InScene("Menu"), 10));
