@@ -43,6 +43,10 @@ public class ChallengeController : MonoBehaviour {
 	}
 	
 	void ToReady(){
+		// As MenuController.GoReady: no items or pending spend from an earlier visit.
+		PlayerData.Instance.useDaoju.Clear();
+		PlayerData.spendGem = 0;
+		PlayerData.spendMoney = 0;
 		dialog_difficulty.SetActive(false);
 		panel_challenge.SetActive(false);
 		panel_ready.SetActive(true);

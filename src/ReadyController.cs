@@ -490,6 +490,7 @@ public class ReadyController : MonoBehaviour
                     }
                     else
                     {
+                        buyTipLabel.text = buyTips[1];
                         buyTipSprite.spriteName = "baoshi";
                         buyTipPanel.SetActive(true);
                     }
@@ -512,6 +513,7 @@ public class ReadyController : MonoBehaviour
                     }
                     else
                     {
+                        buyTipLabel.text = buyTips[1];
                         buyTipSprite.spriteName = "baoshi";
                         buyTipPanel.SetActive(true);
                     }
@@ -533,6 +535,7 @@ public class ReadyController : MonoBehaviour
                     }
                     else
                     {
+                        buyTipLabel.text = buyTips[1];
                         buyTipSprite.spriteName = "baoshi";
                         buyTipPanel.SetActive(true);
                     }
@@ -555,6 +558,7 @@ public class ReadyController : MonoBehaviour
                     }
                     else
                     {
+                        buyTipLabel.text = buyTips[1];
                         buyTipSprite.spriteName = "baoshi";
                         buyTipPanel.SetActive(true);
                     }
@@ -738,11 +742,6 @@ public class ReadyController : MonoBehaviour
 
         root3.SetActive(true);
 
-        shiwanLabel.gameObject.SetActive(false);
-        // Runs after ChangePlane, so the start button shows as playable until the plane is
-        // changed.
-        startBn.spriteName = "startbn";
-
         Debug.Log("Ready--OnEnable");
     }
 
@@ -829,6 +828,7 @@ public class ReadyController : MonoBehaviour
         {
             // Tutorial gift: three free plays of plane 1.
             PlayerData.Instance.SetCanGameCount(1, 3); 
+            ChangePlane();
             ShowTip(true);
         }
     }
@@ -989,7 +989,7 @@ public class ReadyController : MonoBehaviour
 
         if (daoju1.activeSelf == false)
         {
-            PlayerData.spendMoney += djPrices[0];
+            PlayerData.spendMoney += PlayerData.guideNo != 3 ? djPrices[0] : 0;
             daoju1.SetActive(true);
             PlayerData.Instance.useDaoju.Add(0);
         }
@@ -1012,7 +1012,7 @@ public class ReadyController : MonoBehaviour
 
         if (daoju2.activeSelf == false)
         {
-            PlayerData.spendMoney += djPrices[1];
+            PlayerData.spendMoney += PlayerData.guideNo != 3 ? djPrices[1] : 0;
             daoju2.SetActive(true);
             PlayerData.Instance.useDaoju.Add(1);
         }
@@ -1034,7 +1034,7 @@ public class ReadyController : MonoBehaviour
         }
         if (daoju3.activeSelf == false)
         {
-            PlayerData.spendMoney += djPrices[2];
+            PlayerData.spendMoney += PlayerData.guideNo != 3 ? djPrices[2] : 0;
             daoju3.SetActive(true);
             PlayerData.Instance.useDaoju.Add(2);
         }
@@ -1056,7 +1056,7 @@ public class ReadyController : MonoBehaviour
         }
         if (daoju4.activeSelf == false)
         {
-            PlayerData.spendMoney += djPrices[3];
+            PlayerData.spendMoney += PlayerData.guideNo != 3 ? djPrices[3] : 0;
             daoju4.SetActive(true);
             PlayerData.Instance.useDaoju.Add(3);
         }
@@ -1078,7 +1078,7 @@ public class ReadyController : MonoBehaviour
         }
         if (daoju5.activeSelf == false)
         {
-            PlayerData.spendMoney += djPrices[4];
+            PlayerData.spendMoney += PlayerData.guideNo != 3 ? djPrices[4] : 0;
             daoju5.SetActive(true);
             PlayerData.Instance.useDaoju.Add(4);
         }

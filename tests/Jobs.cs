@@ -204,7 +204,12 @@ public class Jobs : GameTest
 			else if (main && dialog == 4 && Time.timeScale == 0) Do("call GameControl FRMBomb");
 			else if (Shown("panel_genius")) Do(dialog == 8 ? new[] { "call panel_genius Save", "call panel_genius AskYes" } : new[] { "call panel_genius Back" });
 			else if (Shown("panel_storage")) Do(dialog == 8 ? "call panel_storage Click2" : "call panel_storage Back");
-			else if (Shown("panel_ready")) Do("call panel_ready HideTip", "call panel_ready LeftPlane", "call panel_ready GoGame");
+			else if (Shown("panel_ready"))
+			{
+				int coins = PlayerData.money;   // the guided battle: plane 1 on a trial play, with the free items
+				Do("call panel_ready HideTip", "call panel_ready GoGame");
+				Assert.Equal((1, 2, coins), (PlayerData.Instance.curPlane, PlayerData.Instance.GetCanGameCount(1), PlayerData.money));
+			}
 			else if (menu && dialog == 7) Do("call panel_menu GoStorage");
 			else if (menu && dialog == 10) Do("call panel_menu GoReady");
 			else if (menu && dialog == 13) Do("call panel_menu HideGuide");
@@ -225,18 +230,19 @@ public class Jobs : GameTest
 		PlayerPrefs.SetInt("planecangamecount1", 2);
 		PlayerPrefs.SetInt("planecanbuy2", 1);
 		Boot("Menu");
+		PlayerData.Instance.curPlane = 1;   // as the storage's cabinet 2 leaves it
 		Do("call panel_menu GoReady");
 		string[] previews = { "Player_Wind(Menu)", "Player_Light(Menu)", "Player_Knife(Menu)", "Player_Star(Menu)", "Player_Shadow(Menu)", "Player_Ghost(Menu)" };
 		var buttons = new List<string>();
-		for (int plane = 0; plane < 7; plane++)
+		for (int plane = 1; plane < 7; plane++)
 		{
-			if (plane > 0) Do("call panel_ready RightPlane");
+			if (plane > 1) Do("call panel_ready RightPlane");
 			var shown = Spawned("PlanesPool").Where(n => n.StartsWith("Player_")).ToList();
 			Assert.Single(shown);
 			Assert.StartsWith(previews[plane % 6], shown[0]);
 			buttons.Add(Get<UISprite>("startBn").spriteName + (Shown("shiwanLabel") ? " " + Text("shiwanLabel") : ""));
 		}
-		Assert.Equal(new[] { "shiwwan 2", "buybn", "buybn", "buybn", "buybn", "startbn" }, buttons.Skip(1));
+		Assert.Equal(new[] { "shiwwan 2", "buybn", "buybn", "buybn", "buybn", "startbn" }, buttons);
 
 		Do("call panel_ready RightPlane", "call panel_ready RightPlane", "call panel_ready RightPlane", "call panel_ready GoGame");   // plane 3: locked
 		Assert.True(Shown("notBuy2Panel"));
@@ -281,10 +287,12 @@ public class Jobs : GameTest
 	[Fact]
 	public void Challenge_mode_goes_to_ready_and_battle()
 	{
-		Returning();
+		Returning(money: 20000);
 		Boot("Menu");
+		Do("call panel_menu GoReady", "call panel_ready Daoju1", "call panel_ready Back");   // an item picked on an earlier visit
 		Do("call panel_menu GoChallenge", "call panel_challenge Challegne3", "call panel_challenge difficulty3");
 		Assert.True(Shown("panel_ready") && !Shown("panel_challenge"));
+		Assert.Equal((false, 0, 0), (Shown("daoju1"), PlayerData.Instance.useDaoju.Count, PlayerData.spendMoney));
 		Assert.Equal((3, 2), (PlayerData.Instance.GameMode, PlayerData.Instance.difficulty));
 		Do("call panel_ready GoGame");
 		Assert.True(WaitUntil(() => InScene("Main"), 10));

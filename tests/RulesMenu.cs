@@ -122,8 +122,10 @@ public class RulesReady : RulesTest
 		Assert.True(rc.buyConfirmPanel.activeSelf);
 		Assert.Equal(("25", "16500"), (rc.buyConfirmPrice.text, rc.buyConfirmGoods.text));
 		rc.buyTipPanel.SetActive(false);
+		rc.buyTipLabel.text = "";
 		Ready("BuyYes");
 		Assert.True(rc.buyTipPanel.activeSelf);
+		Assert.Equal("舰长，您的宝石不足啦~", rc.buyTipLabel.text);
 		Assert.Equal((0, 24), (PlayerData.money, PlayerData.gem));
 		PlayerData.gem = 525;
 		Do("click BuyMoney0", "call panel_ready BuyYes", "click BuyMoney3", "call panel_ready BuyYes");
