@@ -751,6 +751,10 @@ public class GameControl : MonoBehaviour {
             return;
         }
         SetBatteryIndexes();
+        // The galaxy heart's mode: each wave's batteries take this many galaxy shields.
+        if (gameMode == 1) {
+            galaxyShieldCount = galaxyShieldCounts[damageLevel - 1];
+        }
         // The last wave of each battle level is the boss wave. waveCount is 7..9, so nowWave
         // reaches at most 7, which is the last index of waveCombina.
         if (nowWave == waveCount - 1) {

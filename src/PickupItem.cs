@@ -3,9 +3,10 @@ using PathologicalGames;
 
 /// <summary>
 /// A pickup of the Items pool. The prefab tells what it gives by kind and value: exp for the
-/// level bar, health (EatHP), coins or jewels. It spreads a little from where it is dropped,
-/// drifts down, is drawn to the player when near and is taken when it touches the player; off
-/// the screen it goes back to the pool. The StoredBomb kind is the mark of a bomb the player
+/// level bar, health (EatHP), coins or jewels. It spreads a little from where it is dropped while
+/// it drifts down, is drawn to the player when near or once the spread is over, and is taken when
+/// it touches the player; with no plane in play it drifts on and goes back to the pool off the
+/// screen. The StoredBomb kind is the mark of a bomb the player
 /// holds (Player.EatBomb): it is never taken and rides beside the plane instead.
 /// </summary>
 public class PickupItem : MonoBehaviour
@@ -87,7 +88,9 @@ public class PickupItem : MonoBehaviour
 		}
 		float dt = Time.deltaTime;
 		Vector3 pos = tran.position;
-		if (player && Vector2.Distance(pos, player.position) < attractRadius)
+		// The spread slows down to nothing while the drift goes on.
+		velocity = Vector3.MoveTowards(velocity, Vector3.zero, 2 * spreadSpeed * dt);
+		if (player && (velocity == Vector3.zero || Vector2.Distance(pos, player.position) < attractRadius))
 		{
 			pos = Vector3.MoveTowards(pos, new Vector3(player.position.x, player.position.y, pos.z), attractSpeed * dt);
 			tran.position = pos;
@@ -97,9 +100,7 @@ public class PickupItem : MonoBehaviour
 			}
 			return;
 		}
-		// The spread slows down to nothing while the drift goes on.
-		velocity = Vector3.MoveTowards(velocity, Vector3.zero, 2 * spreadSpeed * dt);
-		pos += (velocity + Vector3.down * fallSpeed) * dt;
+		pos +=  (velocity + Vector3.down * fallSpeed) * dt;
 		tran.position = pos;
 		// Off the 64-unit wide screen, or below it.
 		if (pos.y < -60 || pos.x > 36 || pos.x < -36)

@@ -192,11 +192,12 @@ public class PlaneKnife : Player {
     }
 
     void Update() {
-        if (locketTarget == null) {
-            // Locks onto a battery or rock in reach; in mode 1 the galaxy heart too.
+        if (locketTarget == null || !locketTarget.gameObject.activeInHierarchy) {
+            // Locks onto a battery or rock in reach; in mode 1 the galaxy heart too. A target gone
+            // from play is let go.
             int mask = Application.loadedLevelName.Equals("Main") && GameControl.instance.gameMode == 1 ? 1 << 11 | 1 << 12 : 1 << 11;
             Collider2D co = Physics2D.OverlapCircle(base.transform.position, maxDistance, mask);
-            if (co) locketTarget = co.transform;
+            locketTarget = co ? co.transform : null;
         }
         if (locketTarget != null) {
             Vector3 pos = locketTarget.position;

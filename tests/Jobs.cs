@@ -52,18 +52,6 @@ public class Jobs : GameTest
 		Assert.True(WaitReply(() => LastRecord()[11] != "@"), "no rank came back for the battle");
 	}
 
-	/// One drag of the plane towards the nearest exp pickup, if one is out.
-	void ChaseExp()
-	{
-		GameObject plane = GameControl.instance.player;
-		Transform exp = plane == null || !plane.activeInHierarchy ? null : Obj("ItemsPool").transform.Cast<Transform>()
-			.Where(t => t.gameObject.activeSelf && t.name.StartsWith("ExpItem"))
-			.OrderBy(t => (t.position - plane.transform.position).sqrMagnitude).FirstOrDefault();
-		if (exp == null) return;
-		Vector3 d = exp.position - plane.transform.position;
-		Do(FormattableString.Invariant($"drag {Mathf.Clamp(d.x, -3, 3) * 10} {Mathf.Clamp(d.y, -3, 3) * 10}"));
-	}
-
 	/// One click on the dialog on screen (it ends the typing or goes on); a whole line then shown adds the index of
 	/// its dialog to seen, once a dialog.
 	void ClickDialog(List<int> seen)
@@ -447,6 +435,7 @@ public class Jobs : GameTest
 		Assert.Equal(start + new Vector3(5, 3, 0), plane.position);
 
 		bool enemies = false, enemyBullets = false, green = false, blue = false;
+		plane.GetComponent<Player>().hp.statusEffects.SetInvincible(true);   // it stays put; the pickups come to it
 		Assert.True(WaitUntil(() =>
 		{
 			List<string> planes = Spawned("PlanesPool"), bullets = Spawned("BulletsPool");
@@ -454,7 +443,6 @@ public class Jobs : GameTest
 			green |= planes.Any(n => n.StartsWith("ShadowGreen2"));   // items 2 and 3: the escorts
 			blue |= planes.Any(n => n.StartsWith("ShadowBlue2"));
 			enemyBullets |= bullets.Any(n => n.StartsWith("OneBullet") || n.StartsWith("ScatterBullet") || n.StartsWith("MultiBullet") || n.StartsWith("PointBullet"));
-			ChaseExp();
 			return GameControl.instance.playerLevel >= 2;
 		}, 60), "no level up from exp pickups; score " + GameControl.instance.score);
 		Assert.True(enemies && enemyBullets && green && blue, $"enemies {enemies}, their bullets {enemyBullets}, escorts {green} {blue}");

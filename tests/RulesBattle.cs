@@ -275,6 +275,50 @@ public class RulesGameControl : RulesTest
 		Assert.False(bullets.IsSpawned(shot));
 		Assert.Empty(Live("Items", "Mode1Controller"));
 	}
+
+	[Fact]
+	public void Mode1KnifeLetsTheGoneHeartGoAndWavesBringGalaxyShields()
+	{
+		PD.curPlane = 2;
+		BootMain(1);
+		Shield();
+		KillAll();
+		PlaneKnife knife = GC.player.GetComponent<PlaneKnife>();
+		knife.transform.position = Vector3.zero; // the heart at (0, 40) in reach
+		Transform heart = UnityEngine.Object.FindObjectOfType<HeartOfGalaxy>().transform;
+		Wait(1 / 30f);
+		Assert.Equal(heart, knife.locketTarget); // nothing else in reach
+		PathologicalGames.PoolManager.Pools["Items"].Despawn(heart.parent);
+		GC.damageLevel = 2; // the next wave's batteries: one galaxy shield
+		Assert.True(WaitUntil(() => knife.locketTarget != null && knife.locketTarget.gameObject.layer == 11, 3), "the knife stays on the gone heart");
+		Assert.Equal(0, GC.galaxyShieldCount);
+		Assert.Single(GC.batteryList, b => b.GetComponent<Health>().galaxyShield);
+	}
+
+	[Fact]
+	public void TheWindsShotsReachTheBatteriesAndTheirExpRaisesItsLevel()
+	{
+		BootMain(0);
+		Shield();
+		Assert.True(WaitUntil(() => GC.playerLevel >= 2, 60), "no battery destroyed by the wind's shots; score " + GC.score);
+	}
+
+	[Fact]
+	public void ShieldsStopTheEnemiesShotsAndLetThePlayersPass()
+	{
+		BootMain(0);
+		Shield();
+		KillAll();
+		var bullets = PathologicalGames.PoolManager.Pools["Bullets"];
+		Vector3 at = GC.player.transform.position;
+		bullets.Spawn(bullets.prefabs["Shield"], at, Quaternion.identity);
+		Transform own = bullets.Spawn(bullets.prefabs["PlayerBullet"], at, Quaternion.identity);
+		Transform enemy = bullets.Spawn(bullets.prefabs["OneBullet"], at + new Vector3(0, 20, 0), Quaternion.Euler(0, 0, 180));
+		Wait(0.3f);
+		Assert.True(bullets.IsSpawned(own) && own.position.y > at.y + 8, "the player's shot stopped in its shield");
+		Assert.False(bullets.IsSpawned(enemy));
+		Assert.Equal(0, GC.enemyHits.Sum());
+	}
 }
 
 public class RulesEnemy : RulesTest

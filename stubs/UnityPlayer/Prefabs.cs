@@ -1,6 +1,7 @@
 // Stand-in of the Unity player's prefabs, built in code: the five PoolManager pools of the game scenes and every prefab the game's code spawns from them.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using PathologicalGames;
@@ -11,13 +12,14 @@ namespace UnityPlayerHost
 	/// AddPools puts the pools Planes, Shooters, Bullets, Items and FX into the current scene. A prefab is a
 	/// template object kept under an inactive holder (so its components never wake), carrying the components
 	/// its code reads with the values a prefab asset would hold; a pool copies it on Spawn.
-	/// Layers: 9 the player's side, 10 enemy planes, 11 batteries and meteorites, 12 the galaxy heart,
-	/// 13 shields (and the big rock of meteor wave 5, which SimpleBullet.CanBeHitMeteorite moves there).
+	/// Layers: 9 the player's side and its shields (the enemies' bullets and beams stop at them, the
+	/// player's shots pass), 10 enemy planes, 11 batteries and meteorites, 12 the galaxy heart, 13 the
+	/// big rock of meteor wave 5, which SimpleBullet.CanBeHitMeteorite moves there.
 	/// Bullets, effects and pickups stay on layer 0, which no mask of the code holds.
 	/// </summary>
 	public static class Prefabs
 	{
-		const int PlayerSide = 9, EnemyPlane = 10, Battery = 11, Heart = 12, ShieldLayer = 13;
+		const int PlayerSide = 9, EnemyPlane = 10, Battery = 11, Heart = 12;
 
 		static Transform holder;
 
@@ -77,14 +79,16 @@ namespace UnityPlayerHost
 
 		/// Per enemy type 1..4: body radius, battery slots (as many as the code ever fills: one, two, three,
 		/// six for type 4's random 4..6 and the six of combination 404) and the rects burning effects take.
-		static readonly float[] EnemyRadius = { 0, 4, 6, 8, 13 };
+		/// The slots hang under the body, apart from it by more than a shot's reach, so a shot from below
+		/// that reaches a battery hits it before the body.
+		static readonly float[] EnemyRadius = { 0, 3, 4, 5, 8 };
 		static readonly float[][] EnemySlots =
 		{
 			null,
-			new float[] { 0, -2 },
-			new float[] { -3, -2, 3, -2 },
-			new float[] { -5, -2, 0, -4, 5, -2 },
-			new float[] { -10, -1, -6, -5, -2, -7, 2, -7, 6, -5, 10, -1 },
+			new float[] { 0, -6.5f },
+			new float[] { -3, -7, 3, -7 },
+			new float[] { -5, -7, 0, -8.5f, 5, -7 },
+			new float[] { -10, -6, -6, -10, -2, -11.5f, 2, -11.5f, 6, -10, 10, -6 },
 		};
 		static readonly Rect[][] EnemyAreas =
 		{
@@ -247,15 +251,15 @@ namespace UnityPlayerHost
 			e.subType = subType;
 			e.hp = go.AddComponent<Health>();
 			e.ai = go.AddComponent<SimpleAI>();
-			// Keeps the whole body on the 64-unit wide screen; the ready screen's preview camera sees x -20..20,
+			// Keeps the whole body and its batteries on the 64-unit wide screen; the ready screen's preview camera sees x -20..20,
 			// y -10..30 above the plane shown at (0, 10).
-			float half = 30 - EnemyRadius[type];
+			float[] s = EnemySlots[type];
+			float half = 30 - Math.Max(EnemyRadius[type], s.Where((v, i) => i % 2 == 0).Max(v => Math.Abs(v)) + 1.5f);
 			e.ai.area = name.EndsWith("(Menu)") ? new Rect(-15, 18, 30, 8) : new Rect(-half, 10, 2 * half, 30);
 			if (name.EndsWith("(Menu)")) e.ai.startY = 40;
 			Sprite(go, "enemy" + type);
 			Circle(go, EnemyRadius[type]);
 			e.areas = EnemyAreas[type];
-			float[] s = EnemySlots[type];
 			e.batterys = new Transform[s.Length / 2];
 			for (int i = 0; i < e.batterys.Length; i++)
 				e.batterys[i] = Obj("Battery" + i, go.transform, s[2 * i], s[2 * i + 1], 180).transform;
@@ -431,7 +435,7 @@ namespace UnityPlayerHost
 				yield return eb;
 			}
 
-			// Shields: layer-13 circles the enemies' bullets hit.
+			// Shields: circles of the player's side that the enemies' bullets hit.
 			yield return Shield("Shield", 8, 3);
 			yield return Shield("Shield3", 6, 3);
 			yield return Shield("Shield4", 5, 3);
@@ -563,7 +567,7 @@ namespace UnityPlayerHost
 
 		static GameObject Shield(string name, float radius, float seconds)
 		{
-			GameObject go = Template(name, ShieldLayer, "Player");
+			GameObject go = Template(name, PlayerSide, "Player");
 			Sprite(go, name);
 			Circle(go, radius);
 			AutoDespawn(go, "Bullets", seconds);
