@@ -496,9 +496,14 @@ public class Jobs : GameTest
 		Assert.Equal(2, log.Split("unpaid").Length - 1);
 		Assert.Equal((0, 0, 0), (PlayerData.Instance.GetPlane(1), PlayerData.gem, PlayerData.money));
 
-		Do("call BillingResult Result30000878001701 fail", "call BillingResult Result30000878001709 fail");
+		Assert.StartsWith("error: ", UnityPlayerHost.Commands.Execute("call BillingResult Result30000878001709 success"));   // not a button
+		Assert.Equal(0, PlayerData.gem);
+		BillingResult billing = Get<BillingResult>("BillingResult");   // the payment SDK's answers
+		billing.Result30000878001701("fail");
+		billing.Result30000878001709("fail");
 		Assert.Equal((0, 0), (PlayerData.Instance.GetPlane(1), PlayerData.gem));
-		Do("call BillingResult Result30000878001701 success", "call BillingResult Result30000878001709 success");
+		billing.Result30000878001701("success");
+		billing.Result30000878001709("success");
 		Assert.Equal((1, 1, 330), (PlayerData.Instance.GetPlane(1), PlayerData.Instance.GetCanBuyPlane(1), PlayerData.gem));
 		Assert.Equal(("startbn", "330"), (Get<UISprite>("startBn").spriteName, Text("panel_ready/gemLabel")));
 	}

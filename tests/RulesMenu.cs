@@ -323,6 +323,9 @@ public class RulesBilling : RulesTest
 {
 	static readonly string[] Ids = Enumerable.Range(1, 11).Select(i => "Result300008780017" + i.ToString("00")).ToArray();
 
+	/// The payment SDK's answer to an order, sent to its handler as the SDK does.
+	static void Answer(string handler, string result) { Obj("BillingResult").SendMessage(handler, result); }
+
 	static (int, int, int, string) Wealth()
 	{
 		return (PlayerData.money, PlayerData.gem, PD.GetFRMCount(),
@@ -335,7 +338,7 @@ public class RulesBilling : RulesTest
 		BootMenu();
 		Do("call panel_menu GoReady");
 		var none = Wealth();
-		foreach (string id in Ids) Do("call BillingResult " + id + " fail");
+		foreach (string id in Ids) Answer(id, "fail");
 		Assert.Equal(none, Wealth());
 		var expect = new (int money, int gem, int frm, int plane)[]
 		{
@@ -345,7 +348,7 @@ public class RulesBilling : RulesTest
 		for (int i = 0; i < Ids.Length; i++)
 		{
 			var (money, gem, frm, _) = Wealth();
-			Do("call BillingResult " + Ids[i] + " success");
+			Answer(Ids[i], "success");
 			var e = expect[i];
 			Assert.Equal((money + e.money, gem + e.gem, frm + e.frm), (PlayerData.money, PlayerData.gem, PD.GetFRMCount()));
 			if (e.plane > 0) Assert.Equal((1, 1), (PD.GetPlane(e.plane), PD.GetCanBuyPlane(e.plane)));
@@ -356,10 +359,10 @@ public class RulesBilling : RulesTest
 		BootMain(0); // the FRM pack, bought from the battle's shop
 		GC.FRMBomb();
 		Assert.True(GC.buyFrmPanel.activeSelf);
-		Do("call BillingResult Result30000878001712 fail");
+		Answer("Result30000878001712", "fail");
 		Assert.Equal((0, "0"), (PD.GetFRMCount(), GC.frmBombCountLabel.text));
 		Assert.True(GC.buyFrmPanel.activeSelf);
-		Do("call BillingResult Result30000878001712 success");
+		Answer("Result30000878001712", "success");
 		Assert.Equal((4, "4"), (PD.GetFRMCount(), GC.frmBombCountLabel.text));
 		Assert.False(GC.buyFrmPanel.activeSelf);
 		Assert.Equal(1f, Time.timeScale);

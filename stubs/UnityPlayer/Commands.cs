@@ -50,7 +50,11 @@ namespace UnityPlayerHost
 			{
 				case "call":
 					Need(a, 3);
-					Send(Find(a[1]), a[2], a.Length > 3 ? a[3] : null);
+					GameObject target = Find(a[1]);
+					// BillingResult's Result… handlers are the payment SDK's answers, not buttons: no purchase is typed.
+					if (target.GetComponent<BillingResult>() != null && a[2].StartsWith("Result"))
+						throw new ArgumentException("'" + a[2] + "' is the payment SDK's answer, not a button");
+					Send(target, a[2], a.Length > 3 ? a[3] : null);
 					break;
 				case "click":
 					Need(a, 2);

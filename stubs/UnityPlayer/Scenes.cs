@@ -13,8 +13,6 @@ namespace UnityPlayerHost
 {
 	public static class Scenes
 	{
-		public static readonly string[] Names = { "Start", "Load", "Menu", "Main", "Demo" };
-
 		const string Cam = "MainCamera | Camera | tag=MainCamera pos=0,0,-100";
 		const string UI = "UIRoot/Camera | Camera UICamera | pos=0,0,0";
 		const string P = "UIRoot/Camera/";

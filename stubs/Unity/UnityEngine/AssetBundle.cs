@@ -55,7 +55,6 @@ namespace UnityEngine
 		/// The asset of that name (entry name, or entry name without its extension) as a TextAsset; null if absent.
 		public Object Load(string name, Type type)
 		{
-			if (entries == null) { Debug.LogError("AssetBundle " + this.name + " was unloaded"); return null; }
 			byte[] b;
 			if (!entries.TryGetValue(name, out b))
 				foreach (var kv in entries)
@@ -64,7 +63,6 @@ namespace UnityEngine
 			return new TextAsset(b) { name = name };
 		}
 
-		public void Unload(bool unloadAllLoadedObjects) { entries = null; }
 	}
 
 	/// Done at once: the bundle is read when the request is made.

@@ -26,10 +26,8 @@ namespace UnityEngine
 		public static int playCount;
 
 		public AudioClip clip;
-		public float volume = 1f;
 		public float pitch = 1f;
 		public bool loop;
-		public bool mute;
 		public bool playOnAwake = true;
 
 		bool playing;

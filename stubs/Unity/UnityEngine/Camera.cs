@@ -33,7 +33,6 @@ namespace UnityEngine
 
 		public Rect pixelRect { get { return new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height); } }
 		public int pixelWidth { get { return (int)pixelRect.width; } }
-		public int pixelHeight { get { return (int)pixelRect.height; } }
 		public float aspect { get { Rect r = pixelRect; return r.height > 0 ? r.width / r.height : 1f; } }
 		/// Half the view's height in world units; unless set, the one that puts 64 units across the width.
 		public float orthographicSize { get { return size >= 0 ? size : 32f / aspect; } set { size = value; } }

@@ -9,7 +9,6 @@ namespace UnityEngine
 		static void Write(string text) { lock (gate) Console.Out.WriteLine(text); }
 
 		public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Write("Warning: " + message); }
 		public static void LogError(object message) { Write("Error: " + message); }
 		public static void LogException(Exception e) { Write(e.GetType().FullName + ": " + e.Message + "\n" + e.StackTrace); }
 	}

@@ -5,16 +5,13 @@ namespace UnityEngine
 	{
 		/// Host hook: the button index clicked, taken by the next Toolbar call; -1 for none.
 		public static int pendingClick = -1;
-		/// Host hook: the texts of the last toolbar shown.
-		public static string[] lastToolbar = new string[0];
 
 		/// The clicked button's index if a click is pending (and in range), else selected.
 		public static int Toolbar(int selected, string[] texts)
 		{
-			lastToolbar = texts ?? new string[0];
 			int click = pendingClick;
 			pendingClick = -1;
-			return click >= 0 && click < lastToolbar.Length ? click : selected;
+			return click >= 0 && texts != null && click < texts.Length ? click : selected;
 		}
 	}
 }

@@ -174,19 +174,11 @@ namespace UnityEngine
 				if (!go.destroyed && go.name == name && go.activeInHierarchy) return go;
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			foreach (GameObject go in PlayerLoop.allObjects)
 				if (!go.destroyed && go.tag == tag && go.activeInHierarchy) return go;
 			return null;
-		}
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			var r = new List<GameObject>();
-			foreach (GameObject go in PlayerLoop.allObjects)
-				if (!go.destroyed && go.tag == tag && go.activeInHierarchy) r.Add(go);
-			return r.ToArray();
 		}
 	}
 }

@@ -12,7 +12,6 @@ namespace UnityEngine
 		/// True during the frame after PlayerLoop.PressKey(key).
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
 		/// A key press lasts one frame here, so it is held during that frame only.
-		public static bool GetKey(KeyCode key) { return down.Contains(key); }
 		public static Vector3 mousePosition { get { return PlayerLoop.mousePosition; } }
 
 		internal static void BeginFrame() { down.Clear(); down.UnionWith(queued); queued.Clear(); }

@@ -62,6 +62,5 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName) { PlayerLoop.StopCoroutines(this, c => c.methodName == methodName); }
 		public void StopCoroutine(IEnumerator routine) { PlayerLoop.StopCoroutines(this, c => ReferenceEquals(c.routine, routine)); }
 		public void StopCoroutine(Coroutine routine) { PlayerLoop.StopCoroutines(this, c => ReferenceEquals(c, routine)); }
-		public void StopAllCoroutines() { PlayerLoop.StopCoroutines(this, c => true); }
 	}
 }

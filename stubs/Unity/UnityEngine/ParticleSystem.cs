@@ -14,7 +14,6 @@ namespace UnityEngine
 		public float startLifetime = 5f;
 		public float startSpeed = 5f;
 		public float startSize = 1f;
-		public float startRotation;
 		public Color startColor = Color.white;
 		public float emissionRate = 10f;
 		public bool enableEmission = true;
@@ -22,24 +21,11 @@ namespace UnityEngine
 
 		State state;
 		float age;              // system time since Play
-		float emitFrom = -1f;   // age at which the particles now alive began to be emitted; -1 none
 		float lastEmit = -1f;   // age of the last emission; -1 none
 
 		public float time { get { return age; } }
 		public bool isPlaying { get { return state == State.Playing; } }
-		public bool isPaused { get { return state == State.Paused; } }
 		public bool isStopped { get { return state == State.Stopped; } }
-
-		/// About how many particles are alive: those emitted at emissionRate during the last startLifetime.
-		public int particleCount
-		{
-			get
-			{
-				if (lastEmit < 0) return 0;
-				float span = Mathf.Min(lastEmit, age) - Mathf.Max(emitFrom, age - startLifetime);
-				return span > 0 ? Mathf.CeilToInt(span * emissionRate) : 0;
-			}
-		}
 
 		ParticleSystem[] Systems(bool withChildren)
 		{
@@ -64,7 +50,7 @@ namespace UnityEngine
 		{
 			foreach (ParticleSystem p in Systems(withChildren))
 			{
-				if (p.state == State.Stopped) { p.age = 0f; p.emitFrom = -1f; }
+				if (p.state == State.Stopped) p.age = 0f;
 				p.state = State.Playing;
 			}
 		}
@@ -77,7 +63,7 @@ namespace UnityEngine
 		public void Pause(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) if (p.state == State.Playing) p.state = State.Paused; }
 
 		public void Clear() { Clear(true); }
-		public void Clear(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) { p.lastEmit = -1f; p.emitFrom = -1f; } }
+		public void Clear(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.lastEmit = -1f; }
 
 		public void Simulate(float t) { Simulate(t, true, true); }
 		public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
@@ -86,7 +72,7 @@ namespace UnityEngine
 		{
 			foreach (ParticleSystem p in Systems(withChildren))
 			{
-				if (restart) { p.age = 0f; p.lastEmit = -1f; p.emitFrom = -1f; p.state = State.Playing; }
+				if (restart) { p.age = 0f; p.lastEmit = -1f; p.state = State.Playing; }
 				else if (p.state != State.Stopped) p.state = State.Playing;
 				p.Advance(t);
 				if (p.state == State.Playing) p.state = State.Paused;
@@ -102,16 +88,13 @@ namespace UnityEngine
 			float end = loop ? float.PositiveInfinity : startDelay + duration;
 			float from = Mathf.Max(before, startDelay), to = Mathf.Min(age, end);
 			if (enableEmission && emissionRate > 0f && to >= from && age >= startDelay)
-			{
-				if (emitFrom < 0f || lastEmit < before - 1e-4f) emitFrom = from;
 				lastEmit = to;
-			}
 			if (age >= end) state = State.Stopped;
 		}
 
 		void Update() { Advance(Time.deltaTime); }
 
 		void OnEnable() { if (playOnAwake) Play(false); }
-		void OnDisable() { state = State.Stopped; lastEmit = -1f; emitFrom = -1f; }
+		void OnDisable() { state = State.Stopped; lastEmit = -1f; }
 	}
 }

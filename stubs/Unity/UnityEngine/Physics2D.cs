@@ -114,13 +114,6 @@ namespace UnityEngine
 				if (c.Live && InMask(c, layerMask) && c.Shape().Touches(point, radius)) return c;
 			return null;
 		}
-		public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
-		{
-			var r = new List<Collider2D>();
-			foreach (Collider2D c in all)
-				if (c.Live && InMask(c, layerMask) && c.Shape().Touches(point, radius)) r.Add(c);
-			return r.ToArray();
-		}
 		public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = DefaultRaycastLayers)
 		{
 			int n = 0;
@@ -207,16 +200,7 @@ namespace UnityEngine
 		// ---- triggers (run by the player loop after OnGUI) ----
 		static HashSet<long> contacts = new HashSet<long>();
 
-		// The layer collision matrix of the project's settings: by default every layer meets every layer.
-		static readonly int[] ignoredWith = new int[32];
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
-		{
-			if (ignore) { ignoredWith[layer1] |= 1 << layer2; ignoredWith[layer2] |= 1 << layer1; }
-			else { ignoredWith[layer1] &= ~(1 << layer2); ignoredWith[layer2] &= ~(1 << layer1); }
-		}
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return (ignoredWith[layer1] & (1 << layer2)) != 0; }
-
-		internal static void ResetState() { all.Clear(); contacts.Clear(); } // the matrix is a project setting: kept
+		internal static void ResetState() { all.Clear(); contacts.Clear(); }
 
 		internal static void DetectTriggers()
 		{
@@ -236,7 +220,6 @@ namespace UnityEngine
 					Shape b = live[j].s;
 					if (Math.Abs(a.c.y - b.c.y) > a.ExtentY + b.ExtentY || !a.Overlaps(b)) continue;
 					Collider2D ca = live[i].col, cb = live[j].col;
-					if (GetIgnoreLayerCollision(ca.gameObject.layer, cb.gameObject.layer)) continue;
 					if (ca.contactId > cb.contactId) { Collider2D x = ca; ca = cb; cb = x; }
 					long key = (long)ca.contactId << 32 | (uint)cb.contactId;
 					now.Add(key);

@@ -17,23 +17,14 @@ namespace UnityEngine
 		/// Host hook: forget what was read; the next access reads the file GAME_PREFS names now.
 		public static void Reload() { lock (gate) { values = null; path = null; } }
 
-		/// The file in use.
-		public static string FilePath { get { lock (gate) { Load(); return path; } } }
-
 		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
-		public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
 
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
-		public static bool HasKey(string key) { lock (gate) { Load(); return values.ContainsKey(key); } }
-		public static void DeleteKey(string key) { lock (gate) { Load(); if (values.Remove(key)) Write(); } }
-		public static void DeleteAll() { lock (gate) { Load(); values.Clear(); Write(); } }
 		public static void Save() { lock (gate) { Load(); Write(); } }
 
 		/// A value stored with another type reads as the default, as in Unity.
@@ -53,7 +44,7 @@ namespace UnityEngine
 			lock (gate) { Load(); values[key] = value; Write(); }
 		}
 
-		// File: one entry a line, "<i|f|s> <escaped key> <escaped value>".
+		// File: one entry a line, "<i|s> <escaped key> <escaped value>".
 		static void Load()
 		{
 			if (values != null) return;
@@ -65,9 +56,8 @@ namespace UnityEngine
 				string[] f = line.Split(' ');
 				if (f.Length != 3) continue;
 				string key = Uri.UnescapeDataString(f[1]), val = Uri.UnescapeDataString(f[2]);
-				int i; float x;
+				int i;
 				if (f[0] == "i" && int.TryParse(val, NumberStyles.Integer, CultureInfo.InvariantCulture, out i)) values[key] = i;
-				else if (f[0] == "f" && float.TryParse(val, NumberStyles.Float, CultureInfo.InvariantCulture, out x)) values[key] = x;
 				else if (f[0] == "s") values[key] = val;
 			}
 		}
@@ -77,8 +67,8 @@ namespace UnityEngine
 			var sb = new StringBuilder();
 			foreach (var kv in values)
 			{
-				string type = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-				string val = kv.Value is float fv ? fv.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
+				string type = kv.Value is int ? "i" : "s";
+				string val = Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
 				sb.Append(type).Append(' ').Append(Uri.EscapeDataString(kv.Key)).Append(' ').Append(Uri.EscapeDataString(val)).Append('\n');
 			}
 			string dir = Path.GetDirectoryName(path);

@@ -31,23 +31,12 @@ namespace UnityEngine
 		/// No cache here: every call downloads (the version only names the cached copy in Unity).
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 
-		public string url { get { return mUrl; } }
 		/// Frames run faster than real time here, so a frame that asks waits up to 0.1 s of real time for the download.
 		public bool isDone { get { if (!done) task.Wait(100); return done; } }
 		public float progress { get { return done ? 1f : Volatile.Read(ref mProgress); } }
 		/// Null while downloading and on success; the failure's message otherwise.
 		public string error { get { return done ? mError : null; } }
 		public byte[] bytes { get { return done ? mBytes : null; } }
-		public string text
-		{
-			get
-			{
-				byte[] b = bytes;
-				if (b == null) return null;
-				int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
-				return Encoding.UTF8.GetString(b, skip, b.Length - skip);
-			}
-		}
 		/// The downloaded bytes read as an asset bundle (null if the download failed or they are not one).
 		public AssetBundle assetBundle
 		{
