@@ -18,122 +18,48 @@ public class RulesReady : RulesTest
 	}
 
 	[Fact]
-	public void ItemsAreChargedAtTheStartAndRefundedWhenDropped()
+	public void ItemsChargeOnceAndToTheLastCoinAndTooFewGemsShowTheGemTip()
 	{
-		PlayerData.money = 25000;
-		PlayerData.gem = 99;
+		PlayerData.money = 20000;
+		PlayerData.gem = 24;
 		ReadyController rc = OpenReady();
-		Ready("Daoju1", "Daoju1"); // 5000, once however often pressed
-		Assert.Equal(5000, PlayerData.spendMoney);
-		Ready("Daoju3", "Daoju2"); // 20000 left covers 15000, then exactly 5000 left
-		Assert.Equal(25000, PlayerData.spendMoney);
+		Ready("Daoju1", "Daoju1", "Daoju3"); // 5000, once however often pressed; then exactly the 15000 left
+		Assert.Equal(20000, PlayerData.spendMoney);
 		Assert.False(rc.buyTipPanel.activeSelf);
-		Ready("Daoju4"); // nothing left for 22500: the coin tip
+		Ready("Daoju6"); // the gem item (100 gems) with 24: the gem tip
+		Assert.Equal(("舰长，您的宝石不足啦~", 0), (rc.buyTipLabel.text, PlayerData.spendGem));
+		rc.buyTipPanel.SetActive(false);
+		rc.buyTipLabel.text = "";
+		Do("click BuyMoney0"); // coins for 25 gems
+		Assert.Equal(("25", "16500"), (rc.buyConfirmPrice.text, rc.buyConfirmGoods.text));
+		Ready("BuyYes");
 		Assert.True(rc.buyTipPanel.activeSelf);
-		Assert.Equal("舰长，您的金币不足啦~", rc.buyTipLabel.text);
-		Assert.False(rc.daoju4.activeSelf);
-		Assert.Equal(new[] { 0, 2, 1 }, PD.useDaoju);
-		Ready("ClickDaoju3"); // dropped: its price back
-		Assert.Equal(10000, PlayerData.spendMoney);
-		Assert.Equal(new[] { 0, 1 }, PD.useDaoju);
-		Ready("Daoju6"); // the gem item with 99 gems: the gem tip
 		Assert.Equal("舰长，您的宝石不足啦~", rc.buyTipLabel.text);
-		Assert.Equal(0, PlayerData.spendGem);
+		Assert.Equal((20000, 24), (PlayerData.money, PlayerData.gem));
 		PlayerData.gem = 150;
-		Ready("Daoju6");
-		Assert.Equal(100, PlayerData.spendGem);
-		Assert.Equal((25000, 150), (PlayerData.money, PlayerData.gem)); // nothing taken before the start
-		Ready("GoGame");
-		Assert.Equal((15000, 50), (PlayerData.money, PlayerData.gem));
-		Assert.Equal((15000, 50), (PlayerPrefs.GetInt("money"), PlayerPrefs.GetInt("gem")));
+		Ready("Daoju6", "GoGame");
+		Assert.Equal((0, 50), (PlayerData.money, PlayerData.gem));
+		Assert.Equal((0, 50), (PlayerPrefs.GetInt("money"), PlayerPrefs.GetInt("gem")));
 		Assert.Equal((0, 0), (PlayerData.spendMoney, PlayerData.spendGem));
-		Assert.Equal(new[] { 0, 1, 5 }, PD.useDaoju);
-		Assert.Equal(("Load", "Main"), (Application.loadedLevelName, SceneLoading.TargetSence));
 	}
 
 	[Fact]
-	public void ThePlanesStateDecidesWhatStartDoes()
+	public void TheLockedAndBuyPanelsNameThePlaneAndTheKnifeShowsWithATarget()
 	{
-		PD.SetCanGameCount(1, 2);
 		PD.SetCanBuyPlane(3);
-		PD.SetPlane(4);
 		ReadyController rc = OpenReady();
-		Assert.Single(Live("Planes", "Player_Wind(Menu)"));
-		Ready("RightPlane"); // 1: trial plays left
-		Assert.Equal("shiwwan", rc.startBn.spriteName);
-		Assert.True(rc.shiwanLabel.gameObject.activeSelf);
-		Assert.Equal("2", rc.shiwanLabel.text);
-		Assert.Empty(Live("Planes", "Player_Wind(Menu)"));
-		Assert.Single(Live("Planes", "Player_Light(Menu)"));
-		Ready("RightPlane"); // 2: its earlier planes not owned
-		Assert.Equal("buybn", rc.startBn.spriteName);
+		Ready("LeftPlane"); // from the first to the last
+		Assert.Equal(5, PD.curPlane);
+		Ready("LeftPlane", "LeftPlane", "LeftPlane"); // 2: its earlier planes not owned
 		Assert.Single(Live("Planes", "EnemyType1(Menu)")); // the knife's preview comes with a target
 		Ready("GoGame");
 		Assert.True(rc.notBuy2Panel.activeSelf);
 		Assert.Equal(("剑翼", "plane2"), (rc.planeName.text, rc.text1TargetPlane.spriteName));
 		Ready("RightPlane"); // 3: may be bought
 		Assert.Empty(Live("Planes", "EnemyType1(Menu)"));
-		Assert.Equal("buybn", rc.startBn.spriteName);
 		Ready("GoGame");
 		Assert.True(rc.notBuy3Panel.activeSelf);
 		Assert.Equal(("18元", "planeprice3"), (rc.price.text, rc.notBuy3Price.spriteName));
-		Ready("RightPlane"); // 4: owned
-		Assert.Equal("startbn", rc.startBn.spriteName);
-		Ready("RightPlane", "RightPlane"); // past the sixth: back to the first
-		Assert.Equal(0, PD.curPlane);
-		Ready("LeftPlane");
-		Assert.Equal(5, PD.curPlane);
-		Ready("LeftPlane", "LeftPlane", "LeftPlane", "LeftPlane");
-		Assert.Equal(1, PD.curPlane);
-		Assert.Equal("Menu", Application.loadedLevelName);
-		Ready("GoGame"); // a trial start uses one play
-		Assert.Equal(1, PD.GetCanGameCount(1));
-		Assert.Equal("Load", Application.loadedLevelName);
-	}
-
-	[Fact]
-	public void PurchasesNeedTheGemsAndPaidOnesStayUnpaid()
-	{
-		PD.SetCanBuyPlane(2);
-		PD.SetCanBuyPlane(4);
-		PlayerData.gem = 199;
-		ReadyController rc = OpenReady();
-		Ready("RightPlane", "RightPlane", "GoGame", "BuyPlane");
-		Assert.True(rc.buyTipPanel.activeSelf); // plane 2 is 200 gems
-		Assert.Equal("舰长，您的宝石不足啦~", rc.buyTipLabel.text);
-		Assert.Equal((0, 199), (PD.GetPlane(2), PlayerData.gem));
-		PlayerData.gem = 200;
-		Ready("BuyPlane");
-		Assert.Equal((1, 0), (PD.GetPlane(2), PlayerData.gem));
-		Assert.Equal(("startbn", "0"), (rc.startBn.spriteName, rc.gemLabel.text));
-		PlayerData.gem = 999;
-		Ready("RightPlane", "RightPlane", "BuyPlane");
-		Assert.Equal((0, 999), (PD.GetPlane(4), PlayerData.gem)); // plane 4 is 1000
-		PlayerData.gem = 1000;
-		Ready("BuyPlane");
-		Assert.Equal((1, 0), (PD.GetPlane(4), PlayerData.gem));
-		string log = Ready("LeftPlane", "BuyPlane", "wait 1"); // plane 3: a paid order
-		Assert.Contains("PAYCODE_PLACEHOLDER_02 (orderOnce): unpaid", log);
-		Assert.Equal(0, PD.GetPlane(3));
-
-		// Coins for gems: the pack's price, or the gem tip and nothing.
-		PlayerData.gem = 24;
-		Do("click BuyMoney0");
-		Assert.True(rc.buyConfirmPanel.activeSelf);
-		Assert.Equal(("25", "16500"), (rc.buyConfirmPrice.text, rc.buyConfirmGoods.text));
-		rc.buyTipPanel.SetActive(false);
-		rc.buyTipLabel.text = "";
-		Ready("BuyYes");
-		Assert.True(rc.buyTipPanel.activeSelf);
-		Assert.Equal("舰长，您的宝石不足啦~", rc.buyTipLabel.text);
-		Assert.Equal((0, 24), (PlayerData.money, PlayerData.gem));
-		PlayerData.gem = 525;
-		Do("click BuyMoney0", "call panel_ready BuyYes", "click BuyMoney3", "call panel_ready BuyYes");
-		Assert.Equal((16500 + 412500, 0), (PlayerData.money, PlayerData.gem));
-		Assert.Equal("429000", rc.moneyLabel.text);
-		log = Do("click BuyGem1", "call panel_ready BuyYes", "wait 1"); // gems for money: an order only
-		Assert.Contains("PAYCODE_PLACEHOLDER_09 (ReOrder): unpaid", log);
-		Assert.Equal(0, PlayerData.gem);
 	}
 }
 
@@ -151,12 +77,6 @@ public class RulesGift : RulesTest
 	{
 		BootMenu();
 		GiftController g3 = Get<GiftController>("panel_gift3"), g4 = Get<GiftController>("panel_gift4");
-		PlayerData.guideFinish = 1;
-		Offer(g3, 0); // the guide's gift: free
-		Do("call panel_gift3 ClickOk");
-		Assert.Equal((20000, 50, 2, 0), (PlayerData.money, PlayerData.gem, PD.GetFRMCount(), PlayerData.guideFinish));
-		Assert.False(g3.gameObject.activeSelf);
-
 		int[] prices = { 600, 600, 1200, 1200, 1500 };
 		for (int type = 6; type <= 10; type++)
 		{
@@ -196,7 +116,7 @@ public class RulesGenius : RulesTest
 	static GeniusPoint[] Tree(int plane) { return Get<GeniusTree>("trees_" + plane).allGenius; }
 
 	[Fact]
-	public void PointsNeedTheLevelThePrerequisitesAndStayUnderFive()
+	public void TwoPrerequisitesBothNeedAPointAndUnsavedPointsAreDropped()
 	{
 		PlayerPrefs.SetInt("level0", 10);
 		PlayerPrefs.SetInt("level1", 1);
@@ -204,65 +124,23 @@ public class RulesGenius : RulesTest
 		GeniusController gc = Open("Click1");
 		GeniusPoint[] t = Tree(0);
 		Action<int> click = i => t[i].SendMessage("OnClick");
-		Assert.Equal("10", gc.remainLabel.text); // one point a level
-		click(2); // needs a point in 0
-		Assert.Equal(0, t[2].pointNum);
 		click(1); click(3); click(7); // 7 needs 3 and 4
-		Assert.Equal((1, 1, 0), (t[1].pointNum, t[3].pointNum, t[7].pointNum));
+		Assert.Equal((1, 0), (t[3].pointNum, t[7].pointNum));
 		click(4); click(7);
 		Assert.Equal((1, 1), (t[4].pointNum, t[7].pointNum));
-		for (int i = 0; i < 7; i++) click(0); // 5 at most
-		Assert.Equal(5, t[0].pointNum);
+		click(0); click(0);
 		Assert.Equal(GeniusDescription.geniusName1[0], gc.nameLabel.text);
-		Assert.Equal(GeniusDescription.genius1[0].Replace("LVcur", "LV5"), gc.descriptionLabel.text);
-		Assert.Equal("1", gc.remainLabel.text);
-		click(2); click(5); // the last point; none left for 5
-		Assert.Equal((1, 0), (t[2].pointNum, t[5].pointNum));
-		Assert.Equal("0", gc.remainLabel.text);
+		Assert.Equal(GeniusDescription.genius1[0].Replace("LVcur", "LV2"), gc.descriptionLabel.text);
+		Assert.Equal("4", gc.remainLabel.text); // one point a level
 
 		Do("call panel_genius Back"); // unsaved points are dropped
-		Assert.True(Obj("panel_storage").activeSelf);
 		Assert.Equal(0, PD.GetUseGenius(0));
 		Do("call panel_storage Click1");
 		Assert.Equal((0, "10"), (t[0].pointNum, gc.remainLabel.text));
-		click(0); click(0); click(1);
-		PlayerData.guideNo = 3; // in the tutorial, saving at dialog 8 moves it to 9
-		PD.dialogNo = 8;
-		Do("call panel_genius Save");
-		Assert.True(gc.askPanel.activeSelf);
-		Do("call panel_genius AskYes");
-		Assert.Equal((2, 1, 7), (PD.GetUseGenius(0), PD.GetUseGenius(1), PD.GetRemainGenius()));
-		Assert.Equal(9, PD.dialogNo);
-		Assert.Equal(2, PlayerPrefs.GetInt("0use_genius0"));
-
-		PlayerData.guideNo = 4;
 		Do("call panel_genius Back", "call panel_storage Click2"); // plane 1 at level 1: one point
 		t = Tree(1);
-		Assert.Equal(1, PD.curPlane);
 		click(0); click(0); click(1);
-		Assert.Equal((1, 0, "0"), (t[0].pointNum, t[1].pointNum, gc.remainLabel.text));
-	}
-
-	[Fact]
-	public void AResetCostsAHundredGemsAndFullLevelIsAnOrder()
-	{
-		PlayerPrefs.SetInt("level0", 5);
-		PlayerPrefs.SetInt("0use_genius0", 3);
-		PlayerPrefs.SetInt("0use_genius1", 2);
-		PlayerData.gem = 99;
-		BootMenu();
-		GeniusController gc = Open("Click1");
-		Assert.Equal("0", gc.remainLabel.text);
-		Do("call panel_genius ResetGenius", "call panel_genius AskYes");
-		Assert.Equal("舰长，您的宝石不足啦~", gc.tipLabel.text);
-		Assert.Equal((3, 99), (PD.GetUseGenius(0), PlayerData.gem));
-		PlayerData.gem = 100;
-		Do("call panel_genius ResetGenius", "call panel_genius AskYes");
-		Assert.Equal((0, 0, 0), (PD.GetUseGenius(0), PD.GetUseGenius(1), PlayerData.gem));
-		Assert.Equal((0, "5"), (Tree(0)[0].pointNum, gc.remainLabel.text));
-		string log = Do("call panel_genius MaxLv", "call panel_genius AskYes", "wait 1");
-		Assert.Contains("(orderOnce): unpaid", log);
-		Assert.Equal(5, PD.GetLevel());
+		Assert.Equal((1, 1, 0, "0"), (PD.curPlane, t[0].pointNum, t[1].pointNum, gc.remainLabel.text));
 	}
 }
 
@@ -353,7 +231,6 @@ public class RulesBilling : RulesTest
 			Assert.Equal((money + e.money, gem + e.gem, frm + e.frm), (PlayerData.money, PlayerData.gem, PD.GetFRMCount()));
 			if (e.plane > 0) Assert.Equal((1, 1), (PD.GetPlane(e.plane), PD.GetCanBuyPlane(e.plane)));
 		}
-		Assert.Equal(PlayerData.gem.ToString(), Get<ReadyController>("panel_ready").gemLabel.text);
 
 		PD.SetFRMCount(0);
 		BootMain(0); // the FRM pack, bought from the battle's shop

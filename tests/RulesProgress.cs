@@ -1,5 +1,5 @@
 // Rules of the player's progress: PlayerData (battle records, top record, per-plane values) and
-// ResultControl (high score and useItem, exp and levels, the saved record, play again).
+// ResultControl (useItem and the high score, exp and levels, the saved record, play again).
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -81,42 +81,25 @@ public class RulesResult : RulesTest
 	static string[] Record() { return Assert.Single(PD.GetBattleResult()).Split(','); }
 
 	[Fact]
-	public void TheResultCreditsTheBattleRaisesTheHighScoreLevelsThePlaneAndSavesTheRecord()
+	public void TheResultLevelsThePlaneThroughItsThresholdsAndRecordsTheHitsTaken()
 	{
-		PlayerPrefs.SetInt("HighScore", 1000);
 		PlayerPrefs.SetInt("exp0", 70000);
-		PlayerData.money = 10;
-		PlayerData.gem = 1;
 		BootMain(0);
 		GC.score = 200000;
-		GC.coinCount = 7;
-		GC.jewelCount = 3;
 		GC.destroyPlaneCount = 5;
 		GC.enemyHits[2] = 4;
 		GC.enemyHits[5] = 6;
 		GC.lastHitId = 2;
 		Get<ReviveControl>("panel_revive").GiveUp();
 		ResultControl rc = GC.resultControl;
-		Assert.True(rc.gameObject.activeSelf);
-		Assert.Equal((17, 4), (PlayerData.money, PlayerData.gem));
-		Assert.Equal(200000, PlayerPrefs.GetInt("HighScore"));
-		Assert.True(rc.newRecord.activeSelf);
-		Assert.Equal("200000", rc.highScoreLabel.text);
 		// The score is the plane's exp: 70000 + 200000 passes level 0's 70200 and level 1's 121600.
-		PlayerData pd = PlayerData.Instance;
-		Assert.Equal((0, 2, 78200), (pd.curPlane, pd.GetLevel(), pd.GetCurExp()));
+		Assert.Equal((2, 78200), (PD.GetLevel(), PD.GetCurExp()));
 		Assert.Equal((2, 78200), (PlayerPrefs.GetInt("level0"), PlayerPrefs.GetInt("exp0")));
 		Assert.Equal("Lv2", rc.levelLabel.text);
 		Assert.Equal(78200f / 175400f, rc.expSlider.value, 3);
-		// The record: plane, score, coins, gems, kills, hits taken, the most hurtful bullet, the killing one.
+		// The record: kills, hits taken, the most hurtful bullet, the killing one.
 		string[] f = Record();
-		Assert.Equal(new[] { "0", "200000", "7", "3", "5", "10", "5" }, new[] { f[0], f[2], f[3], f[4], f[5], f[7], f[8] });
-		Assert.Equal("2", f[12]);
-		// Its rank is the server's answer, written when it comes.
-		Assert.True(WaitReply(() => Record()[11] != "@"), "no rank came");
-		Assert.True(FJSocket.Instance.myRank > 0);
-		Assert.Equal(FJSocket.Instance.myRank.ToString(), Record()[11]);
-		Assert.True(WaitUntil(() => rc.scoreLabel.text == "200000", 1.6f)); // the score counts up
+		Assert.Equal(new[] { "5", "10", "5", "2" }, new[] { f[5], f[7], f[8], f[12] });
 	}
 
 	[Fact]

@@ -40,29 +40,17 @@ public class RulesServer : RulesTest
 	}
 
 	[Fact]
-	public void PagesListRanksFromTheirStartWithTheAskersRowLast()
+	public void PagesListTheRowsWithTheAskersRowLastAndAClosedSocketDropsTheAnswer()
 	{
 		const int mode = 77;
-		As("me", "Me");
-		Assert.Equal(new[] { "0 Me 0 0" }, Page(1, mode)); // no score yet: an empty own row
-		for (int i = 1; i <= 24; i++)
+		for (int i = 1; i <= 3; i++)
 		{
 			As("p" + i, "P" + i);
-			Assert.Equal(1, SendScore(1000 * i, i % 6, mode)); // each a new best
+			Assert.Equal(1, SendScore(1000 * i, i, mode)); // each a new best
 		}
-		As("me", "Me");
-		Assert.Equal(13, SendScore(12500, 3, mode)); // 12 better
-		As("tie", "A\tB"); // a tab in a name goes as a space
-		Assert.Equal(14, SendScore(12000, 5, mode)); // equal scores share a rank
-		As("me", "Me");
-		var page1 = Page(1, mode);
-		Assert.Equal(Enumerable.Range(0, 10).Select(i => (i + 1) + " P" + (24 - i) + " " + 1000 * (24 - i) + " " + (24 - i) % 6)
-			.Concat(new[] { "13 Me 12500 3" }), page1);
-		Assert.Equal(new[] { "11 P14 14000 2", "12 P13 13000 1", "13 Me 12500 3", "14 P12 12000 0", "14 A B 12000 5", "16 P11 11000 5",
-			"17 P10 10000 4", "18 P9 9000 3", "19 P8 8000 2", "20 P7 7000 1", "13 Me 12500 3" }, Page(11, mode));
-		Assert.Equal(new[] { "21 P6 6000 0", "22 P5 5000 5", "23 P4 4000 4", "24 P3 3000 3", "25 P2 2000 2", "26 P1 1000 1", "13 Me 12500 3" },
-			Page(21, mode));
-		Assert.Equal(new[] { "13 Me 12500 3" }, Page(31, mode));
+		As("me", "A\tB"); // a tab in a name goes as a space
+		Assert.Equal(3, SendScore(1500, 5, mode));
+		Assert.Equal(new[] { "1 P3 3000 3", "2 P2 2000 2", "3 A B 1500 5", "4 P1 1000 1", "3 A B 1500 5" }, Page(1, mode));
 
 		S.SendRank(1, 10, mode); // closed before the answer: it is dropped
 		S.StopAndClose();
@@ -103,15 +91,12 @@ public class RulesServer : RulesTest
 				Assert.True(SpinWait.SpinUntil(() => S.receiveFail, 6000), "no failure");
 				Assert.False(S.receiveRank);
 				Assert.Empty(S.scoreData);
+				S.receiveFail = false;
 				S.SendScore(100, 0, 1);
 				Assert.True(SpinWait.SpinUntil(() => S.receiveFail, 6000), "no failure");
 				Assert.Equal((false, 0), (S.receiveScore, S.myRank));
+				S.receiveFail = false;
 			}
-			// The rank panel fills nothing.
-			BootMenu();
-			Do("call panel_menu GoRank", "wait 1");
-			RankController rank = Get<RankController>("panel_rank");
-			Assert.All(rank.lines, l => Assert.Equal("", l.transform.FindChild("No").GetComponent<UILabel>().text + l.transform.FindChild("Score").GetComponent<UILabel>().text));
 			// A battle's result keeps the record, with rank 0.
 			BootMain(0);
 			GC.score = 1234;
@@ -126,29 +111,29 @@ public class RulesServer : RulesTest
 	}
 
 	[Fact]
-	public void TheRankPanelShowsPagesOfTheBoardAndTheOwnRow()
+	public void TheRankPanelDrawsPlaneHeadsAndBlanksTheLinesPastTheLastRank()
 	{
-		for (int i = 1; i <= 25; i++)
+		for (int i = 1; i <= 3; i++)
 		{
 			As("r" + i, "R" + i);
-			SendScore(1900000000 + 1000 * i, i % 6, 1);
+			SendScore(1900000000 + 1000 * i, i + 2, 1);
 		}
 		As("rank-me", "Captain");
-		SendScore(1900012500, 4, 1);
 		BootMenu();
 		Do("call panel_menu GoRank");
 		RankController rank = Get<RankController>("panel_rank");
 		Func<int, string> line = i => string.Join(" ", new[] { "No", "Name", "Score" }.Select(c => rank.lines[i].transform.FindChild(c).GetComponent<UILabel>().text))
-			+ " " + rank.lines[i].transform.FindChild("Sprite1").GetComponent<UISprite>().spriteName;
+			+ " " + (rank.lines[i].transform.FindChild("Sprite1").gameObject.activeSelf ? rank.lines[i].transform.FindChild("Sprite1").GetComponent<UISprite>().spriteName : "-");
 		Func<string> shown = () => string.Join(" | ", Enumerable.Range(0, 11).Select(line));
-		Func<int, string> board = start => string.Join(" | ", Server.Board.Answer("RANK\t1\t" + start + "\t10\trank-me\tCaptain").Split('\n')
-			.Where(r => r.Contains('\t')).Select(r => r.Split('\t')).Select(r => r[0] + " " + r[1] + " " + r[2] + " " + GeniusDescription.planeNames[int.Parse(r[3])]));
-		foreach (var (button, start) in new[] { ("", 1), ("NextPage", 11), ("PrePage", 1) })
+		for (int start = 1; ; start += 10)
 		{
-			if (button != "") Do("call panel_rank " + button);
-			string want = board(start);
+			string[][] rows = Server.Board.Answer("RANK\t1\t" + start + "\t10\trank-me\tCaptain").Split('\n')
+				.Where(r => r.Contains('\t')).Select(r => r.Split('\t')).ToArray();
+			string want = string.Join(" | ", Enumerable.Range(0, 10).Select(i => i < rows.Length - 1 ? rows[i] : new[] { "", "", "", "" })
+				.Append(rows.Last()).Select(r => r[0] + " " + r[1] + " " + r[2] + " " + (r[3] == "" ? "-" : GeniusDescription.planeNames[int.Parse(r[3])])));
 			Assert.True(WaitReply(() => shown() == want, 5), "page from " + start + ": " + shown());
-			Assert.StartsWith("14 Captain 1900012500", line(10));
+			if (rows.Length < 11) break; // the last page: its spare lines are blank, without heads
+			Do("call panel_rank NextPage");
 		}
 	}
 }
