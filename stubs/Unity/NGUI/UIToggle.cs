@@ -5,18 +5,14 @@ using UnityEngine;
 
 public class EventDelegate
 {
-	public delegate void Callback();
 	public MonoBehaviour target;
 	public string methodName;
-	Callback callback;
 
-	public EventDelegate(Callback call) { callback = call; }
 	public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
 
-	/// Calls the callback, or the target's method of that name (no arguments, private too).
+	/// Calls the target's method of that name (no arguments, private too).
 	public void Execute()
 	{
-		if (callback != null) { callback(); return; }
 		if (target == null || string.IsNullOrEmpty(methodName)) return;
 		MethodInfo m = null;
 		for (System.Type t = target.GetType(); t != null && m == null; t = t.BaseType)

@@ -26,10 +26,6 @@ namespace PathologicalGames
 			}
 		}
 
-		public int Count { get { return pools.Count; } }
-		public ICollection<string> Keys { get { return pools.Keys; } }
-		public bool ContainsKey(string poolName) { SpawnPool p; return TryGetValue(poolName, out p); }
-
 		/// Destroyed pools count as absent.
 		public bool TryGetValue(string poolName, out SpawnPool pool)
 		{

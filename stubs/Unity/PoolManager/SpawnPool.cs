@@ -19,9 +19,6 @@ namespace PathologicalGames
 			}
 		}
 		public bool ContainsKey(string name) { return map.ContainsKey(name); }
-		public bool TryGetValue(string name, out Transform prefab) { return map.TryGetValue(name, out prefab); }
-		public int Count { get { return map.Count; } }
-		public ICollection<string> Keys { get { return map.Keys; } }
 		internal void Set(Transform prefab) { map[prefab.name] = prefab; }
 	}
 

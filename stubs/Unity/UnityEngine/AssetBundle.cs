@@ -50,8 +50,6 @@ namespace UnityEngine
 			return new AssetBundleCreateRequest(FromBytes(binary, "memory"));
 		}
 
-		public Object Load(string name) { return Load(name, typeof(Object)); }
-
 		/// The asset of that name (entry name, or entry name without its extension) as a TextAsset; null if absent.
 		public Object Load(string name, Type type)
 		{

@@ -11,9 +11,7 @@ namespace UnityEngine
 		internal override void OnDetach() { all.Remove(this); }
 
 		float size = -1f;
-		public bool orthographic = true;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public float depth;
 
 		/// The enabled camera tagged MainCamera on an active object, else the first such camera.
 		public static Camera main

@@ -1,4 +1,4 @@
-// Stand-in of Unity's engine for this project: GameObject (components, activation, messages, find).
+// Stand-in of Unity's engine for this project: GameObject (components, activation, messages).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -10,19 +10,14 @@ namespace UnityEngine
 	public sealed class GameObject : Object
 	{
 		internal readonly List<Component> components = new List<Component>();
-		internal bool dontDestroy, dying;
+		internal bool dying;
 		bool selfActive = true;
 		Transform tr;
 
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, (GameObject)null) { }
-		public GameObject(string name, params Type[] components) : this(name, (GameObject)null)
-		{
-			foreach (Type t in components) AddComponent(t);
-		}
 		/// The engine's constructor: a copy's shell when template is given (no lifecycle, that comes after the copy).
 		internal GameObject(string name, GameObject template)
 		{
@@ -53,8 +48,6 @@ namespace UnityEngine
 			if (was != activeInHierarchy) PlayerLoop.SyncTree(this);
 		}
 
-		public bool CompareTag(string t) { return tag == t; }
-
 		// ---- components ----
 		internal void Attach(Component c)
 		{
@@ -81,11 +74,6 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components) if (!c.destroyed && c.GetType().Name == type) return c;
-			return null;
-		}
 		public Component[] GetComponents(Type type)
 		{
 			var r = new List<Component>();
@@ -140,9 +128,6 @@ namespace UnityEngine
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 		}
 
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
 		{
 			if (!Broadcast(this, methodName, parameter) && options == SendMessageOptions.RequireReceiver)
@@ -154,31 +139,6 @@ namespace UnityEngine
 			bool any = PlayerLoop.SendTo(go, methodName, parameter);
 			foreach (Transform ch in go.tr.children.ToArray()) any |= Broadcast(ch.gameObject, methodName, parameter);
 			return any;
-		}
-
-		// ---- find ----
-		public static GameObject Find(string name)
-		{
-			if (name.Contains("/"))
-			{
-				string[] parts = name.Trim('/').Split('/');
-				foreach (GameObject root in PlayerLoop.Roots())
-				{
-					if (root.name != parts[0] || !root.activeInHierarchy) continue;
-					Transform t = parts.Length == 1 ? root.tr : root.tr.Find(string.Join("/", parts, 1, parts.Length - 1));
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-				}
-				return null;
-			}
-			foreach (GameObject go in PlayerLoop.allObjects)
-				if (!go.destroyed && go.name == name && go.activeInHierarchy) return go;
-			return null;
-		}
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in PlayerLoop.allObjects)
-				if (!go.destroyed && go.tag == tag && go.activeInHierarchy) return go;
-			return null;
 		}
 	}
 }

@@ -170,11 +170,6 @@ namespace UnityEngine
 			if (IsNull(obj)) return;
 			PlayerLoop.QueueDestroy(obj, t);
 		}
-		public static void DontDestroyOnLoad(Object target)
-		{
-			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-			if (go != null) go.transform.root.gameObject.dontDestroy = true;
-		}
 
 		// ---- Find ----
 		public static Object FindObjectOfType(Type type)
@@ -194,12 +189,5 @@ namespace UnityEngine
 			return found.ToArray();
 		}
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			Object[] all = FindObjectsOfType(typeof(T));
-			var r = new T[all.Length];
-			for (int i = 0; i < all.Length; i++) r[i] = (T)all[i];
-			return r;
-		}
 	}
 }

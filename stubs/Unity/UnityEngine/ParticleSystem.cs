@@ -23,7 +23,6 @@ namespace UnityEngine
 		float age;              // system time since Play
 		float lastEmit = -1f;   // age of the last emission; -1 none
 
-		public float time { get { return age; } }
 		public bool isPlaying { get { return state == State.Playing; } }
 		public bool isStopped { get { return state == State.Stopped; } }
 
@@ -35,7 +34,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public bool IsAlive() { return IsAlive(true); }
 		/// Playing, or some emitted particle still lives.
 		public bool IsAlive(bool withChildren)
 		{
@@ -59,14 +57,6 @@ namespace UnityEngine
 		/// Ends the emission; emitted particles live on.
 		public void Stop(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.state = State.Stopped; }
 
-		public void Pause() { Pause(true); }
-		public void Pause(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) if (p.state == State.Playing) p.state = State.Paused; }
-
-		public void Clear() { Clear(true); }
-		public void Clear(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.lastEmit = -1f; }
-
-		public void Simulate(float t) { Simulate(t, true, true); }
-		public void Simulate(float t, bool withChildren) { Simulate(t, withChildren, true); }
 		/// Runs the system forward by t seconds (from the start when restart) and leaves it paused, as Unity does.
 		public void Simulate(float t, bool withChildren, bool restart)
 		{

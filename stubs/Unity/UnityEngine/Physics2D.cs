@@ -62,14 +62,12 @@ namespace UnityEngine
 		public float distance, fraction;
 		public Collider2D collider;
 		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
 	}
 
 	public static class Physics2D
 	{
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-		public const int AllLayers = ~0;
 
 		internal static readonly List<Collider2D> all = new List<Collider2D>();
 

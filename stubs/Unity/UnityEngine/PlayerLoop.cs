@@ -43,12 +43,12 @@ namespace UnityEngine
 			for (int i = 0; i < n; i++) { Frame(); System.Threading.Thread.Sleep(1); }
 		}
 
-		/// Destroys the scene's objects (not the DontDestroyOnLoad ones), names the scene, builds it through sceneBuilder;
+		/// Destroys the scene's objects, names the scene, builds it through sceneBuilder;
 		/// Awake/OnEnable of the new objects run once the builder has returned, as Unity does after loading a scene.
 		public static void LoadSceneNow(string name)
 		{
 			pendingLoad = null;
-			foreach (GameObject root in Roots()) if (!root.dontDestroy) DestroyNow(root);
+			foreach (GameObject root in Roots()) DestroyNow(root);
 			Compact();
 			Application.loadedLevelName = name;
 			Time.levelLoadTime = Time.timeD;
@@ -86,7 +86,7 @@ namespace UnityEngine
 				if (mb.destroyed || !mb.live || mb.started) continue;
 				mb.started = true;
 				MethodInfo m = Methods(mb.GetType()).Start;
-				if (m != null && Call(mb, m, null) is IEnumerator e && !mb.destroyed) StartCoroutine(mb, e, "Start");
+				if (m != null && Call(mb, m, null) is IEnumerator e && !mb.destroyed) StartCoroutine(mb, e);
 			}
 
 			CallAll(t => t.Update);
@@ -317,14 +317,6 @@ namespace UnityEngine
 			return new[] { value };
 		}
 
-		/// Calls a method by name (0 or 1 parameter) on a behaviour; returns what it returned.
-		internal static object CallByName(MonoBehaviour mb, string name, object value, bool preferValue)
-		{
-			MethodInfo m = Find(Methods(mb.GetType()), mb.GetType(), name, preferValue && value != null ? -2 : -1);
-			if (m == null) return null;
-			return Call(mb, m, Args(m, value));
-		}
-
 		/// SendMessage on one object: every behaviour having the method (disabled ones too); an IEnumerator result runs as a coroutine.
 		internal static bool SendTo(GameObject go, string name, object value)
 		{
@@ -336,7 +328,7 @@ namespace UnityEngine
 				MethodInfo m = Find(Methods(mb.GetType()), mb.GetType(), name, value != null ? -2 : -1);
 				if (m == null) continue;
 				any = true;
-				if (Call(mb, m, Args(m, value)) is IEnumerator e && !mb.destroyed) StartCoroutine(mb, e, name);
+				if (Call(mb, m, Args(m, value)) is IEnumerator e && !mb.destroyed) StartCoroutine(mb, e);
 			}
 			return any;
 		}
@@ -393,7 +385,7 @@ namespace UnityEngine
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly Dictionary<Type, PropertyInfo> isDoneProps = new Dictionary<Type, PropertyInfo>();
 
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine, string methodName)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
 		{
 			if (routine == null) return null;
 			if (mb.destroyed || mb.go == null || !mb.go.activeInHierarchy)
@@ -401,7 +393,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { owner = mb, routine = routine, methodName = methodName };
+			var c = new Coroutine { owner = mb };
 			c.stack.Push(routine);
 			(mb.routines ??= new List<Coroutine>()).Add(c);
 			coroutines.Add(c);

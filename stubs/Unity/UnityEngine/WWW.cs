@@ -36,7 +36,6 @@ namespace UnityEngine
 		public float progress { get { return done ? 1f : Volatile.Read(ref mProgress); } }
 		/// Null while downloading and on success; the failure's message otherwise.
 		public string error { get { return done ? mError : null; } }
-		public byte[] bytes { get { return done ? mBytes : null; } }
 		/// The downloaded bytes read as an asset bundle (null if the download failed or they are not one).
 		public AssetBundle assetBundle
 		{

@@ -10,7 +10,6 @@ public class tk2dBaseSprite : MonoBehaviour
 	/// The name of the sprite shown now.
 	public string spriteName { get { return mSpriteName; } }
 	public Color color { get { return mColor; } set { mColor = value; } }
-	public Vector3 scale { get { return mScale; } set { mScale = value; } }
 
 	public void SetSprite(string name) { mSpriteName = name; }
 
