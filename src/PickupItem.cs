@@ -100,7 +100,7 @@ public class PickupItem : MonoBehaviour
 			}
 			return;
 		}
-		pos +=  (velocity + Vector3.down * fallSpeed) * dt;
+		pos += (velocity + Vector3.down * fallSpeed) * dt;
 		tran.position = pos;
 		// Off the 64-unit wide screen, or below it.
 		if (pos.y < -60 || pos.x > 36 || pos.x < -36)

@@ -20,6 +20,7 @@ namespace UnityPlayerHost
 	public static class Prefabs
 	{
 		const int PlayerSide = 9, EnemyPlane = 10, Battery = 11, Heart = 12;
+		const float BatteryRadius = 1.5f;
 
 		static Transform holder;
 
@@ -254,7 +255,7 @@ namespace UnityPlayerHost
 			// Keeps the whole body and its batteries on the 64-unit wide screen; the ready screen's preview camera sees x -20..20,
 			// y -10..30 above the plane shown at (0, 10).
 			float[] s = EnemySlots[type];
-			float half = 30 - Math.Max(EnemyRadius[type], s.Where((v, i) => i % 2 == 0).Max(v => Math.Abs(v)) + 1.5f);
+			float half = 30 - Math.Max(EnemyRadius[type], s.Where((v, i) => i % 2 == 0).Max(v => Math.Abs(v)) + BatteryRadius);
 			e.ai.area = name.EndsWith("(Menu)") ? new Rect(-15, 18, 30, 8) : new Rect(-half, 10, 2 * half, 30);
 			if (name.EndsWith("(Menu)")) e.ai.startY = 40;
 			Sprite(go, "enemy" + type);
@@ -314,7 +315,7 @@ namespace UnityPlayerHost
 				s.shootPoint = Obj("ShootPoint", go.transform, 0, 2, 0).transform;
 				s.waitTime = 1;
 				Sprite(go, "battery");
-				Circle(go, 1.5f);
+				Circle(go, BatteryRadius);
 				if (s is CircleShooter) ((CircleShooter)s).num = 16;
 				if (s is LaserShooter)
 				{

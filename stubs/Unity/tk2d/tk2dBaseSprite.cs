@@ -5,7 +5,6 @@ public class tk2dBaseSprite : MonoBehaviour
 {
 	string mSpriteName;
 	Color mColor = Color.white;
-	Vector3 mScale = Vector3.one;
 
 	/// The name of the sprite shown now.
 	public string spriteName { get { return mSpriteName; } }
@@ -13,11 +12,8 @@ public class tk2dBaseSprite : MonoBehaviour
 
 	public void SetSprite(string name) { mSpriteName = name; }
 
-	/// One texel to one pixel: with no sprite collection here, that is a scale of one, signs kept.
-	public void MakePixelPerfect()
-	{
-		mScale = new Vector3(Mathf.Sign(mScale.x), Mathf.Sign(mScale.y), Mathf.Sign(mScale.z));
-	}
+	/// One texel to one pixel: with no sprite collection here, there is no size to change.
+	public void MakePixelPerfect() { }
 }
 
 public class tk2dSprite : tk2dBaseSprite
