@@ -39,8 +39,7 @@ public class Enemy : MonoBehaviour
             GameControl.instance.enemyList.Add(gameObject);
         }
 		SetHP();
-		// These handlers are added on every spawn. OnDespawned removes only onDead, so onHurt
-		// gains one more subscription on each reuse.
+		// These handlers are added on every spawn and removed in OnDespawned.
 		hp.onDead += OnDead;
 		hp.onHurt += HandleonHurt;
         if (Application.loadedLevelName.Equals("Main") && GameControl.instance.enableItems[4])
@@ -184,9 +183,15 @@ public class Enemy : MonoBehaviour
 	void OnDespawned()
 	{
 		hp.onDead -= OnDead;
+		hp.onHurt -= HandleonHurt;
+		for(int i = 0;i < shooters.Count;i++){
+			if(shooters[i] != null && shooterPool.IsSpawned(shooters[i])){
+				shooterPool.Despawn(shooters[i]);
+			}
+		}
+		shooters.Clear();
 
-        // Outside "Main", despawning gives no effects, drops, score, or cleanup of shooters and
-        // effects.
+        // Outside "Main", despawning gives no effects, drops, score, or cleanup of effects.
         if (!Application.loadedLevelName.Equals("Main"))
         {
             return;
@@ -195,12 +200,6 @@ public class Enemy : MonoBehaviour
 		// Effects are spawned before the lists are cleared, and the explosions are unparented so
 		// they outlive the despawned plane.
 		SpawnDeadFX();
-		for(int i = 0;i < shooters.Count;i++){
-			if(shooters[i] != null && shooterPool.IsSpawned(shooters[i])){
-				shooterPool.Despawn(shooters[i]);
-			}
-		}
-		shooters.Clear();
 		for(int i = 0;i < fxList.Count;i++){
 			if(PoolManager.Pools["FX"].IsSpawned(fxList[i])){
 				PoolManager.Pools["FX"].Despawn(fxList[i]);
@@ -334,7 +333,8 @@ public class Enemy : MonoBehaviour
         if (planeData == null)
         {
 			// Mode 3 draws shooter kinds from this list and removes kinds as they reach their
-			// caps, so it is refilled with every index on each call.
+			// caps, so it is refilled with every index on each call and GetIndexMode3 drops the
+			// kinds that other planes have capped.
 			shooterIndexes.Clear ();
 			for (int i = 0; i < shooterNames.Length; i++) {
 				shooterIndexes.Add (i);
@@ -413,11 +413,11 @@ public class Enemy : MonoBehaviour
             {
                 shooter.damage = 10;
             }
-            // Outside "Main", this returns after configuring only the first shooter. That shooter
-            // never gets its additions, never starts shooting and is never added to batteryList.
+            // Outside "Main" the shooters get no additions, never start shooting and are never
+            // added to batteryList.
             if (!Application.loadedLevelName.Equals("Main"))
             {
-                return;
+                continue;
             }
             if (GameControl.instance.galaxyShieldCount > 0)
             {
@@ -500,6 +500,7 @@ public class Enemy : MonoBehaviour
     {
 		// This picks from the kinds still allowed and counts the pick in the shared GameControl
 		// tally, so the caps hold across all enemies and not just this one.
+		shooterIndexes.RemoveAll (k => (k == 4 || k == 5 || k == 6 || k == 7 || k == 9) && batteryTypeCount [k] >= 2 || k == 4 && batteryTypeCount [5] > 0 && batteryTypeCount [4] >= 1);
 		int index = shooterIndexes[Random.Range(0, shooterIndexes.Count)];
 		batteryTypeCount [index]++;
 		switch (index) {
@@ -575,8 +576,9 @@ public class Enemy : MonoBehaviour
                             shooter.hpAddition = 0.3f + hpAddition;
                             break;
                         case 4:
+                            // The inner call adds the mode 2 bonus already.
                             SetAddition(Random.Range(1, 4), shooter, data);
-                            break;
+                            return;
                     }
                 }
 			}

@@ -14,8 +14,9 @@ public class MineBullet : SimpleBullet
 		Invoke("Bomb", 1f);
 	}
 	
-	void OnDespawned()
+	protected override void OnDespawned()
 	{
+		base.OnDespawned();
 		CancelInvoke("Bomb");
 	}
 	

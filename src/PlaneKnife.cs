@@ -166,9 +166,11 @@ public class PlaneKnife : Player {
         if (GameControl.instance.enableItems[4]) {
             return;
         }
+        // Falls back to the last dropped target; with neither there is nothing to strike.
+        if (!locketTarget && !cachedTarget) {
+            return;
+        }
         Transform t = bulletPool.Spawn(bulletPool.prefabs[knifeNames[5]]);
-        // Falls back to the last dropped target; with neither set cachedTarget is null and this
-        // line throws.
         t.position = locketTarget ? locketTarget.position : cachedTarget.position;
         t.eulerAngles = new Vector3(0, 0, UnityEngine.Random.Range(-135, -45));
         // Big sword damage starts at 300 at genius[9] 1 and adds 125 per further point.
@@ -265,10 +267,10 @@ public class PlaneKnife : Player {
                 MediaPlayer.PlaySound("剑翼副剑刃的音效");
                 break;
             case 4:
-                MediaPlayer.PlaySound("剑翼主剑刃的音效");
+                MediaPlayer.PlaySound("剑翼-光锤");
                 break;
             case 5:
-                MediaPlayer.PlaySound("剑翼-光锤");
+                MediaPlayer.PlaySound("剑翼主剑刃的音效");
                 break;
             case 6:
                 MediaPlayer.PlaySound("swordWing-1");
@@ -281,7 +283,7 @@ public class PlaneKnife : Player {
         // only those, with a 33% chance.
         if (attackFlag && lightSwordLevel > 0) {
             if (UnityEngine.Random.Range(0f, 1f) < 0.33f) {
-                Transform light = SpawnKnife(knifeNames[5], target);
+                Transform light = SpawnKnife(knifeNames[4], target);
                 if (hp) {
                     hp.GetDamage(100 * lightSwordLevel);
                 }

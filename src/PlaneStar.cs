@@ -181,7 +181,7 @@ public class PlaneStar: Player {
 			// Extra star within 10 units of the main one at normal scale.
 			bullet1.position = bullet.position + 10 * (Vector3)Random.insideUnitCircle;
 			StarBullet bulletStar1 = bullet1.GetComponent<StarBullet> ();
-			bulletStar1.damage = damage;
+			bulletStar1.damage = sideDamage;
 			bulletStar1.scale = 1;
 			bulletStar1.Init ();
 		}

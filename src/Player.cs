@@ -100,7 +100,7 @@ public class Player : MonoBehaviour
 		}
 		
 		bombCount = 1;
-		
+		triggerSecondLife = false;
 		
 		hp.maxHP = 100;
 		hp.value = 100;
@@ -139,6 +139,8 @@ public class Player : MonoBehaviour
 		bombTranList.Clear();
 		bombList.Clear();
 		CancelInvoke("InitShooter");
+		// A pause from StopAttack must not restart the shooters of a plane back in the pool.
+		CancelInvoke("ReAttack");
 		hp.onDead -= OnDead;
 		TouchControl.onDrag -= HandleonDrag;
 		TouchControl.onTwoFingerTouchStart -= OnTwoFingerTouchDown;
@@ -229,7 +231,7 @@ public class Player : MonoBehaviour
 	void HandleonDrag (Vector2 delta)
 	{
 		// No dragging while rushing.
-		if(rush.gameObject.activeSelf)return;
+		if(rushing)return;
 		tran.position += new Vector3(delta.x, delta.y);
 		// Keeps the player inside a 64 x 100 area centred on the origin, at z = -1.
 		tran.position = new Vector3(Mathf.Clamp(tran.position.x, -width/2, width/2),

@@ -61,14 +61,13 @@ public class ScatterShooter : SimpleShooter
 
     IEnumerator ShootCoroutine()
     {
-        cachedAngle = tran.eulerAngles;
-
         float areaAngle = area * 10;
         if (area == 0)
         {
             LookAtPlayer();
             areaAngle = 15;
         }
+        cachedAngle = tran.eulerAngles;
 
         for (int i = 0; i < num; i++)
         {

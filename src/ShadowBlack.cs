@@ -40,6 +40,12 @@ public class ShadowBlack : ShadowPlane
 		
 		InvokeRepeating("SpawnMissile", 1, waitTime);
 	}
+
+	protected override void OnDespawned()
+	{
+		base.OnDespawned();
+		CancelInvoke("SpawnMissile");
+	}
 	
 	void SpawnMissile()
 	{

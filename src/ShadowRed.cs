@@ -65,6 +65,7 @@ public class ShadowRed : ShadowPlane
 	protected override void OnDespawned()
 	{
 		base.OnDespawned();
+		hp.onDead -= OnDead;
 		
 		Transform bullet = PoolManager.Pools["Bullets"].Spawn(PoolManager.Pools["Bullets"].prefabs["Star1"]);
 		bullet.position = tran.position;

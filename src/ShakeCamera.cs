@@ -14,7 +14,7 @@ public class ShakeCamera : MonoBehaviour {
 	
 	public void Shake () {
 		tp.to = new Vector3(-0.5f,0,-100);
-		tp.from = new Vector3(-0.5f,0,-100);
+		tp.from = new Vector3(0.5f,0,-100);
 		times = 4;
 		tp.duration = duration;
 		tp.ResetToBeginning();

@@ -18,8 +18,9 @@ public class ShrapnelBullet : SimpleBullet
 		Invoke("Shrapnel", delayShrapnel);
 	}
 
-	void OnDespawned()
+	protected override void OnDespawned()
 	{
+		base.OnDespawned();
 		CancelInvoke("Shrapnel");
 	}
 

@@ -164,7 +164,7 @@ public class SimpleBullet : MonoBehaviour
 	/// Resets speed, delay, hit counting, kill listeners and hit FX. Other fields, such as damage,
 	/// radius and hitId, carry into the next spawn.
 	/// </summary>
-	void OnDespawned()
+	protected virtual void OnDespawned()
 	{
 		speed=60f;
 		delay=0;

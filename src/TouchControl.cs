@@ -139,7 +139,7 @@ public class TouchControl : MonoBehaviour {
 					}
 				}
 
-			}else{
+			}else if (mode2State==TouchState.Touching){
 				OnMode2End(Vector2.zero);
 				mode2State = TouchState.None;
 			}

@@ -384,6 +384,7 @@ public class RulesEnemy : RulesTest
 		Enemy e3 = SpawnEnemy("EnemyType43", Combo(6, 4, 7, 7, 7, 4));
 		Enemy plain = SpawnEnemy("EnemyType1");
 		Enemy tutorial = SpawnEnemy("EnemyType43", Combo(404, 4, 6, 6, 8, 8, 4, 4));
+		Enemy any = SpawnEnemy("EnemyType44", Combo(5, 4, 8, 8, 8, 8));
 		Wait(1 / 30f);
 		Assert.Equal(new[] { 0, 0, 0, 0, 2, 2 }, Batteries(e1).Select(Kind));
 		Assert.Equal(new[] { 8, 8, 8, 7 }, Batteries(e2).Select(Kind));
@@ -396,6 +397,8 @@ public class RulesEnemy : RulesTest
 		Assert.All(Batteries(e2), b => Assert.Equal(R(modeDamage, 0.3f), R(b.damageAddition, b.speedAddition)));
 		Assert.All(Batteries(e3), b => Assert.Equal(R(modeDamage, 250 * scale * 1.8f), R(b.damageAddition, b.hp.maxHP)));
 		Assert.All(Batteries(plain), b => Assert.Equal(R(modeDamage, 80 * scale), R(b.damageAddition, b.hp.maxHP)));
+		// Subtype 4 takes one of the three, the mode's damage added once.
+		Assert.All(Batteries(any), b => Assert.Contains(Math.Round(b.damageAddition, 2), new[] { Math.Round(0.6f + modeDamage, 2), Math.Round(modeDamage, 2) }));
 		// The tutorial's combination 404: a 9999 plane with 5555 batteries (9999 with its subtype) that hurt 25.
 		Assert.Equal(9999f, tutorial.hp.maxHP);
 		Assert.All(Batteries(tutorial), b => Assert.Equal(R(25, 9999), R(b.damage, b.hp.maxHP)));
@@ -404,22 +407,23 @@ public class RulesEnemy : RulesTest
 	static (double, double) R(float a, float b) { return (Math.Round(a, 2), Math.Round(b, 1)); }
 
 	[Fact]
-	public void Mode3CapsBatteryKindsPerPlaneAndTheCtcBossGuardsAllButItsTarget()
+	public void Mode3CapsBatteryKindsAcrossAWaveAndTheCtcBossGuardsAllButItsTarget()
 	{
 		BootMain(3);
 		Shield();
 		GC.damageLevel = 5;
-		for (int n = 0; n < 20; n++)
+		for (int n = 0; n < 8; n++)
 		{
-			GC.batteryTypeCount = new int[14]; // as each mode 3 spawn starts
-			Enemy plane = SpawnEnemy("EnemyType41");
+			GC.batteryTypeCount = new int[14]; // as each mode 3 wave starts
+			var wave = Enumerable.Range(0, 3).Select(_ => SpawnEnemy("EnemyType41")).ToList();
 			Wait(1 / 30f);
 			int[] count = new int[14];
-			foreach (int k in Batteries(plane).Select(Kind)) count[k]++;
+			foreach (int k in wave.SelectMany(Batteries).Select(Kind)) count[k]++;
 			Assert.Equal(count, GC.batteryTypeCount);
-			// Kinds 4, 5, 6, 7 and 9 at most twice on a plane (SetBatterys refills the kinds for every plane).
+			// Kinds 4, 5, 6, 7 and 9 at most twice in the wave, kind 4 once beside a kind 5.
 			Assert.All(new[] { 4, 5, 6, 7, 9 }, k => Assert.True(count[k] <= 2, ShooterNames[k] + " " + count[k] + " times: " + string.Join(",", count)));
-			Kill(plane.hp);
+			Assert.False(count[4] == 2 && count[5] > 0, string.Join(",", count));
+			foreach (Enemy plane in wave) Kill(plane.hp);
 		}
 
 		// The CTC boss: its batteries are fixed in number; only the first, carrying the target, can be hurt.
@@ -442,6 +446,28 @@ public class RulesEnemy : RulesTest
 		Assert.All(bs.Skip(1), b => Assert.False(b.hp.mode3Invincible));
 		bs[1].hp.GetDamage(10);
 		Assert.Equal(v - 10, bs[1].hp.value);
+	}
+
+	[Fact]
+	public void AScatterBatteryAimingAtThePlayerSpreadsItsShotsAroundThePlayer()
+	{
+		BootMain(0);
+		Shield();
+		Enemy e = SpawnEnemy("EnemyType41", Combo(11, 4, 3)); // combination 11: the scatter aims (area 0)
+		Wait(1 / 30f);
+		SimpleShooter scatter = Batteries(e)[0];
+		scatter.transform.eulerAngles = Vector3.zero; // facing away from the player below it
+		var seen = new HashSet<Transform>();
+		Assert.True(WaitUntil(() =>
+		{
+			foreach (Transform b in Live("Bullets", scatter.bulletName))
+				if (Vector2.Distance(b.position, scatter.shootPoint.position) < 3 && seen.Add(b))
+				{
+					float cos = Vector2.Dot(((Vector2)b.up).normalized, ((Vector2)(GC.player.transform.position - b.position)).normalized);
+					Assert.True(cos > 0.98f, "a shot off the player: cos " + cos); // within about 11 degrees
+				}
+			return seen.Count >= 5;
+		}, 3));
 	}
 
 	[Fact]
@@ -582,5 +608,68 @@ public class RulesHealth : RulesTest
 		Assert.Equal((2, 1, false), (lost, GC.playerLevel, GC.player.activeSelf));
 		Wait(2.1f);
 		Assert.Equal((true, 0f), (GC.reviveControl.gameObject.activeSelf, Time.timeScale));
+	}
+}
+
+public class RulesPlanes : RulesTest
+{
+	[Fact]
+	public void TheKnifesBigSwordWaitsForATargetAndItsLightStrikeSpawnsTheLightSword()
+	{
+		PD.curPlane = 2;
+		PD.SetUseGenius(8, 1);
+		PD.SetUseGenius(9, 1);
+		BootMain(0);
+		Shield();
+		PlaneKnife knife = GC.player.GetComponent<PlaneKnife>();
+		knife.transform.position = new Vector3(0, -1000, -1); // nothing in reach: no target yet
+		Wait(1 / 30f);
+		Kill(GC.batteryList[0].GetComponent<Health>());
+		Assert.Empty(Live("Bullets", "bigSword"));
+		knife.transform.position = new Vector3(0, 0, -1);
+		Assert.True(WaitUntil(() => Live("Bullets", "lightSword").Count > 0, 20), "no light sword");
+	}
+
+	[Fact]
+	public void TheStarsSideStarHitsWithTheSideDamage()
+	{
+		PD.curPlane = 3;
+		BootMain(0);
+		Shield();
+		GC.playerLevel = 4;
+		GC.LevelChange();
+		Assert.True(WaitUntil(() => Live("Bullets", "StarBullet1").Count > 0, 3));
+		Assert.Equal((305f, 65f), (Live("Bullets", "StarBullet3")[0].GetComponent<StarBullet>().damage, Live("Bullets", "StarBullet1")[0].GetComponent<StarBullet>().damage));
+	}
+
+	[Fact]
+	public void TheWindsSecondLifeComesBackWithEachSpawn()
+	{
+		PD.SetUseGenius(10, 1);
+		BootMain(0);
+		Health hp = ThePlayer.hp;
+		hp.value = 0; // the second life: a fifth of its health back
+		Assert.Equal((20f, 1), (hp.value, GC.playerLevel));
+		hp.value = 0;
+		Assert.False(GC.player.activeSelf);
+		GC.Revive();
+		hp = ThePlayer.hp;
+		hp.value = 0;
+		Assert.Equal((20f, 5), (hp.value, GC.playerLevel));
+	}
+
+	[Fact]
+	public void TheFlowersBlackEscortStopsFiringOnceDespawned()
+	{
+		PD.curPlane = 4;
+		PD.SetUseGenius(11, 1);
+		BootMain(0);
+		Shield();
+		Transform black = Assert.Single(Live("Planes", "ShadowBlack"));
+		Assert.True(WaitUntil(() => Live("Bullets", "MissileBlack").Count > 0, 2));
+		PoolManager.Pools["Planes"].Despawn(black);
+		DespawnAll("Bullets", "MissileBlack");
+		Wait(1);
+		Assert.Empty(Live("Bullets", "MissileBlack"));
 	}
 }

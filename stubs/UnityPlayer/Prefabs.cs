@@ -395,8 +395,8 @@ namespace UnityPlayerHost
 			yield return Star("knife3", 3, 0.3f, 0.05f).gameObject;
 			yield return Star("hammer", 4, 0.4f, 0.1f).gameObject;
 			yield return Star("bigSword", 10, 0.6f, 0.2f).gameObject;
-			// The light sword (no attack step spawns it: PlaneKnife's light strike takes bigSword): a blade
-			// that cuts what it touches and hides after its time.
+			// The light sword (no attack step spawns it: PlaneKnife's light strike does): a blade that cuts
+			// what it touches and hides after its time.
 			GameObject light = Template("lightSword");
 			Sprite(light, "lightSword");
 			Circle(light, 4);
