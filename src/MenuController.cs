@@ -237,9 +237,9 @@ public class MenuController : MonoBehaviour
 		}
 		if(PlayerData.guideNo > 3 && !firstShow){
 			// Offers a gift once per elapsed giftDeltaTime: with hasShowGift 1, the next offer
-			// comes after 7200 seconds of runtime, since (7200-3600)/3600 = 1 is not greater than
-			// 1 until then.
-			if(((int)Time.realtimeSinceStartup - hasShowGift * giftDeltaTime) / giftDeltaTime > hasShowGift){
+			// comes after 7200 seconds of runtime, since 7200/3600 = 2 is greater than 1, and
+			// each later one giftDeltaTime after it.
+			if((int)Time.realtimeSinceStartup / giftDeltaTime > hasShowGift){
 				hasShowGift ++;
 				ShowGift();
 			}

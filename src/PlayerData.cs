@@ -158,8 +158,10 @@ public class PlayerData {
 	
 	public void ResetAllPlaneLevel(){
 		for(int i=0;i<6;i++){
+			levels[i] = 0;
 			PlayerPrefs.SetInt("level"+i,0);
 			for(int j=0;j<useGenius[i].Length;j++){
+				useGenius[i][j] = 0;
 				PlayerPrefs.SetInt(i+"use_genius"+j, 0);
 			}
 		}

@@ -4,6 +4,7 @@ public class SimpleTips : MonoBehaviour {
 	public UILabel label;
 	public UISprite[] sprites;
 	public GameObject[] buttons;
+	bool shifted;
 
 	public void ActiveButtons(bool active){
 		for (int i = 0; i < buttons.Length; i++) {
@@ -25,7 +26,10 @@ public class SimpleTips : MonoBehaviour {
 				sprites[4].spriteName = str[1];
 			}else{
 				sprites[2].spriteName = args[2];
-				sprites[2].transform.localPosition += new Vector3(40,0);
+				if(!shifted){
+					sprites[2].transform.localPosition += new Vector3(40,0);
+					shifted = true;
+				}
 				sprites[3].spriteName = string.Empty;
 				sprites[4].spriteName = string.Empty;
 			}

@@ -49,7 +49,7 @@ public class StorageController : MonoBehaviour {
         }
     }
 
-    private void OnDestory()
+    private void OnDestroy()
     {
         plane2Sprite.depth = 3;
     }

@@ -22,7 +22,7 @@ public class TipsControl : MonoBehaviour {
 	}
 
 	public void ShowHighLight(string tips){
-		cachedParent = frontWidget.transform.parent;
+		if (frontWidget.transform.parent != transform) cachedParent = frontWidget.transform.parent;
 		frontWidget.transform.parent = transform;
 		frontWidget.ParentHasChanged();
 		Show(tips);

@@ -334,6 +334,8 @@ public class Jobs : GameTest
 		Returning();
 		PlayerPrefs.SetString("onlyid", "jobs-leaderboard");   // a device of its own: other tests' battles stay off its row
 		PlayerPrefs.SetInt("plane1", 1);
+		Boot("Menu");
+		Do("call panel_menu GoRank");   // a first rank panel: the one of the next Menu builds its rows too
 		var records = new List<string[]>();
 		foreach (int plane in new[] { 0, 1 })   // two normal battles, then one of challenge mode 1
 		{

@@ -73,6 +73,9 @@ public class RulesPlayerData : RulesTest
 		pd.curPlane = 2;
 		Assert.Equal((7, 1234, 2, 1, 4), (pd.GetLevel(), pd.GetCurExp(), pd.GetUseGenius(3), pd.GetUseGenius(13), pd.GetRemainGenius()));
 		Assert.Equal(10, pd.GetCanGameCount(4));
+		pd.ResetAllPlaneLevel(); // every plane's level and talents, in this run too
+		pd.curPlane = 2;
+		Assert.Equal((0, 0, 0), (pd.GetLevel(), pd.GetUseGenius(3), pd.GetRemainGenius()));
 	}
 }
 
